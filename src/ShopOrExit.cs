@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Receives OnActivate but does nothing in response.
+/// </summary>
+public class ShopOrExit : MonoBehaviour 
+{	
+	private void OnActivate()
+	{
+	}	
+}
