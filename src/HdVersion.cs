@@ -56,7 +56,7 @@ public class HdVersion
     //        public methods
     /////////////////////////////////
 
-    public override bool Equals(Object obj)
+    public override bool Equals(object obj)
     {
         // returns false both if object is null or not an HdVersion object
         HdVersion rhs = obj as HdVersion;

@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+
+// Does what the engine does with the first scene, then runs frames. The argument is the number of
+// frames to run (300 by default: ten seconds of game time).
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
+        Player.Run(frames);
+        Console.WriteLine("Ran {0} frames, {1:0.00} s of game time.", Time.frameCount, Time.time);
+    }
+}

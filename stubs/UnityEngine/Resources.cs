@@ -1,0 +1,59 @@
+// Engine stand-in: Resources.Load reads the files under Resources/ beside the program: a text or data
+// file becomes a TextAsset.
+using System;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] mBytes;
+
+        public TextAsset() : this(new byte[0]) { }
+        internal TextAsset(byte[] bytes) { mBytes = bytes; }
+
+        public byte[] bytes { get { return mBytes; } }
+        public string text { get { return Encoding.UTF8.GetString(mBytes); } }
+        public override string ToString() { return text; }
+    }
+
+    public static class Resources
+    {
+        public static string RootPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string file = FindFile(path);
+            if (file == null) return null;
+            Object asset = new TextAsset(File.ReadAllBytes(file));
+            asset.name = Path.GetFileName(path);
+            return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
+        }
+
+        static string FindFile(string path)
+        {
+            string full = Path.Combine(RootPath, path.Replace('\\', '/'));
+            string dir = Path.GetDirectoryName(full);
+            if (!Directory.Exists(dir)) return null;
+            string name = Path.GetFileName(full);
+            foreach (string file in Directory.GetFiles(dir))
+            {
+                if (Path.GetFileNameWithoutExtension(file) == name && !file.EndsWith(".meta")) return file;
+            }
+            return null;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; } = true;
+        public float progress { get { return isDone ? 1f : 0f; } }
+    }
+}
