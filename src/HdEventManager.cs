@@ -109,6 +109,13 @@ public class HdEventManager
         m_conditionFactory = new HdEventConditionFactory();
         m_actionFactory = new HdEventActionFactory();
 
+        m_conditionFactory.Register(DelayConditionData.TypeName, DelayConditionData.Creator);
+        m_conditionFactory.Register(HdEventConditionComparePropertyData.TypeName, HdEventConditionComparePropertyData.Creator);
+        m_actionFactory.Register(HdEventActionSetPropertyData.TypeName, HdEventActionSetPropertyData.Creator);
+        m_actionFactory.Register(HdEventActionIncrementPropertyData.TypeName, HdEventActionIncrementPropertyData.Creator);
+        m_actionFactory.Register(HdEventActionDecrementPropertyData.TypeName, HdEventActionDecrementPropertyData.Creator);
+        m_actionFactory.Register(HdEventActionDebugPropertyMessageData.TypeName, HdEventActionDebugPropertyMessageData.Creator);
+
         m_propertyManager = new HdEventPropertyManager();
     }
 }
