@@ -14,6 +14,12 @@ public class BundleJobQueueBlocker : BundleJob
 		SetBlocking();
 	}
 
+	// It loads nothing, so it has no bundle to look up.
+	public override bool Initialise(BundleManager manager)
+	{
+		return true;
+	}
+
 	public override void Start(BundleManager manager)
 	{
 		base.Start(manager);

@@ -25,7 +25,7 @@ public class HdBundleMapData
 		string path = null;
 		// Bundle names are stored lowercased, so the caller must pass a lowercase name to find a
 		// match.
-		if(!mBundlePathDict.TryGetValue(bundleName, out path))
+		if(bundleName == null || !mBundlePathDict.TryGetValue(bundleName, out path))
 		{
 			return null;
 		}

@@ -8,6 +8,9 @@ namespace UnityEngine
     {
         static readonly List<string> sLevels = new List<string>();
 
+        // The folder of the program, which holds Resources/.
+        public static string dataPath { get { return System.AppContext.BaseDirectory; } }
+
         public static string loadedLevelName { get; private set; } = string.Empty;
         public static int loadedLevel { get; private set; }
 

@@ -30,9 +30,14 @@ namespace UnityEngine
         {
             string file = FindFile(path);
             if (file == null) return null;
-            Object asset = new TextAsset(File.ReadAllBytes(file));
-            asset.name = Path.GetFileName(path);
+            Object asset = ReadAsset(Path.GetFileName(path), File.ReadAllBytes(file));
             return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
+        }
+
+        // Turns a file's bytes into the asset it stands for.
+        internal static Object ReadAsset(string name, byte[] bytes)
+        {
+            return new TextAsset(bytes) { name = name };
         }
 
         static string FindFile(string path)

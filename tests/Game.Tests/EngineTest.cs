@@ -26,6 +26,14 @@ public abstract class EngineTest : IDisposable
         return new GameObject(name).AddComponent<T>();
     }
 
+    /// <summary>
+    /// Clears a game singleton kept in a static field, as a fresh start of the game would find it.
+    /// </summary>
+    protected static void ClearStatic(Type type, string field)
+    {
+        type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+    }
+
     public virtual void Dispose()
     {
         Console.SetOut(mOut);
