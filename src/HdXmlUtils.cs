@@ -24,6 +24,12 @@ public static class HdXmlUtils
         return int.TryParse(GetString(node, name, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
     }
 
+    public static float GetFloat(XmlNode node, string name, float defaultValue)
+    {
+        float value;
+        return float.TryParse(GetString(node, name, null), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+    }
+
     public static bool GetBool(XmlNode node, string name, bool defaultValue)
     {
         bool value;

@@ -29,12 +29,19 @@ public class MemoryFiller : MonoBehaviour
     int _totalMeg { get { return NativeUtils.GetCurrentMemoryBytes() >> 20; } }
 
     //----------------------------------------------------------------------------------------------------
+    void Start()
+    {
+        StartCoroutine(FillMemoryCoroutine());
+    }
+
+    //----------------------------------------------------------------------------------------------------
     IEnumerator FillMemoryCoroutine()
     {
         // One megabyte every half second: after 60 seconds about 120 MB has been added.
         while(true)
         {
             AddMoreMemory();
+            Logger.Instance.Log(Logger.DEBUG, string.Format("Filled {0} MB, process {1} MB", _fillMeg, _totalMeg));
             
             yield return new WaitForSeconds(TIME_STEP_SEC);
         }

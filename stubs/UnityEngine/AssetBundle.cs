@@ -46,7 +46,7 @@ namespace UnityEngine
 
         public Object Load(string name)
         {
-            return mFiles.TryGetValue(name, out byte[] bytes) ? Resources.ReadAsset(Path.GetFileNameWithoutExtension(name), bytes) : null;
+            return mFiles.TryGetValue(name, out byte[] bytes) ? Resources.ReadAsset(name, bytes) : null;
         }
 
         public void Unload(bool unloadAllLoadedObjects)

@@ -48,6 +48,23 @@ namespace UnityEngine
             EndDestroyed();
         }
 
+        // The app goes to the background for the given real time, during which no frame runs: every
+        // behaviour gets OnApplicationPause(true), then OnApplicationPause(false).
+        public static void PauseApplication(float seconds)
+        {
+            SendToAll("OnApplicationPause", true);
+            Time.Sleep(seconds);
+            SendToAll("OnApplicationPause", false);
+        }
+
+        static void SendToAll(string message, object value)
+        {
+            foreach (MonoBehaviour mb in sBehaviours.ToArray())
+            {
+                if (!mb.mDestroyed && mb.gameObject.activeInHierarchy) mb.Invoke(message, value, true);
+            }
+        }
+
         // Ends every object at once and clears the queues: a fresh, empty scene.
         public static void Reset()
         {
@@ -68,10 +85,7 @@ namespace UnityEngine
                 if (go.transform.parent == null && !go.mDontDestroyOnLoad) go.DestroyNow();
             }
             Time.LevelLoaded();
-            foreach (MonoBehaviour mb in sBehaviours.ToArray())
-            {
-                if (!mb.mDestroyed && mb.gameObject.activeInHierarchy) mb.Invoke("OnLevelWasLoaded", level, true);
-            }
+            SendToAll("OnLevelWasLoaded", level);
         }
 
         static void Call(string message)
@@ -147,6 +161,7 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
 
         internal static void LevelLoaded() { timeSinceLevelLoad = 0f; }
+        internal static void Sleep(float seconds) { realtimeSinceStartup += seconds; }
 
         internal static void Advance(float step)
         {

@@ -30,14 +30,23 @@ namespace UnityEngine
         {
             string file = FindFile(path);
             if (file == null) return null;
-            Object asset = ReadAsset(Path.GetFileName(path), File.ReadAllBytes(file));
+            Object asset = ReadAsset(file, File.ReadAllBytes(file));
             return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
         }
 
         // Turns a file's bytes into the asset it stands for.
-        internal static Object ReadAsset(string name, byte[] bytes)
+        internal static Object ReadAsset(string file, byte[] bytes)
         {
-            return new TextAsset(bytes) { name = name };
+            string name = Path.GetFileNameWithoutExtension(file);
+            switch (Path.GetExtension(file).ToLowerInvariant())
+            {
+                case ".wav":
+                case ".ogg":
+                case ".mp3":
+                    return new AudioClip { name = name };
+                default:
+                    return new TextAsset(bytes) { name = name };
+            }
         }
 
         static string FindFile(string path)

@@ -129,7 +129,7 @@ public class BundleTests : EngineTest
         Assert.Equal("common", map.GetBundlePath("common"));
         Assert.Null(map.GetBundlePath("Common"));
         Assert.Contains("home.unity", map.GetFileList());
-        Assert.Equal(3, map.GetBundleList().Count);
+        Assert.Equal(11, map.GetBundleList().Count);
     }
 
     [Fact]

@@ -202,10 +202,13 @@ namespace Zenmetor.StorageManagerInternals
 			{				
 				byte[] allData = File.ReadAllBytes(checkPath);
 				// The check file holds 32 bytes of hash followed by a 4-byte count in BitConverter
-				// byte order, 36 bytes in all. A shorter file makes these calls throw.
-				Array.Copy(allData, hash, _hashsize);
-				count = BitConverter.ToInt32(allData, _hashsize);
-				loaded = true;
+				// byte order, 36 bytes in all. A shorter file is damaged and stays not loaded.
+				if (allData.Length >= _hashsize + 4)
+				{
+					Array.Copy(allData, hash, _hashsize);
+					count = BitConverter.ToInt32(allData, _hashsize);
+					loaded = true;
+				}
 			}
 
 			return new SaveFileInfo(path, hash, count, loaded);

@@ -1,0 +1,14 @@
+using System;
+
+namespace Zenmetor.SoundManager
+{
+    /// <summary>
+    /// One playing copy of an effect; Dispose stops it and lets it go.
+    /// </summary>
+    public interface ISoundEffectInstance : IDisposable
+    {
+        void Play();
+
+        void Stop();
+    }
+}
