@@ -8,7 +8,7 @@ using UnityEngine;
 /// Loads bundles, from the local bundle folder or, when BundleManager loads from the server, from the
 /// content server, and hands assets out of them. A bundle stays loaded while a BundleHandle holds it.
 /// </summary>
-public class AssetLoader
+public class AssetLoader : Singleton<AssetLoader>
 {
 	private class LoadedBundle
 	{
@@ -16,21 +16,7 @@ public class AssetLoader
 		public int handleCount;
 	}
 
-	private static AssetLoader sInstance;
-
 	private Dictionary<string, LoadedBundle> mBundles = new Dictionary<string, LoadedBundle>();
-
-	public static AssetLoader Instance
-	{
-		get
-		{
-			if (sInstance == null)
-			{
-				sInstance = new AssetLoader();
-			}
-			return sInstance;
-		}
-	}
 
 	public void LoadBundle(string bundleName, string bundlePath, Action onLoaded, BundleHandle bundleHandle, bool compressed)
 	{

@@ -4,29 +4,15 @@ using UnityEngine;
 /// A named logger, one per subclass. A message is logged when its level is at least the logger's:
 /// 10 debug, 20 info (the default), 30 warning, 40 error.
 /// </summary>
-public class LoggerSingleton<T> where T : LoggerSingleton<T>, new()
+public class LoggerSingleton<T> : Singleton<T> where T : LoggerSingleton<T>, new()
 {
     public const int DEBUG = 10;
     public const int INFO = 20;
     public const int WARNING = 30;
     public const int ERROR = 40;
 
-    private static T sInstance;
-
     private string mName = typeof(T).Name;
     private int mLevel = INFO;
-
-    public static T Instance
-    {
-        get
-        {
-            if (sInstance == null)
-            {
-                sInstance = new T();
-            }
-            return sInstance;
-        }
-    }
 
     protected void SetLoggerName(string name)
     {

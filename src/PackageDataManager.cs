@@ -1,23 +1,9 @@
 /// <summary>
 /// Holds the package map, read from the bundle maps when BundleManager initialises.
 /// </summary>
-public class PackageDataManager
+public class PackageDataManager : Singleton<PackageDataManager>
 {
-	private static PackageDataManager sInstance;
-
 	private HdBundleMapData mPackageMapData = new HdBundleMapData();
-
-	public static PackageDataManager Instance
-	{
-		get
-		{
-			if (sInstance == null)
-			{
-				sInstance = new PackageDataManager();
-			}
-			return sInstance;
-		}
-	}
 
 	public HdBundleMapData PackageMapData
 	{

@@ -143,7 +143,12 @@ using UnityEngine;
 		{
             if (!string.IsNullOrEmpty(_soundName))
             {
-                ISoundEffect sound = SoundManager.Instance.GetEffect("generic_button_tap");
+                ISoundEffect sound = SoundManager.Instance.GetEffect(_soundName);
+                if (sound != null)
+                {
+                    sound.Play();
+                    sound.Dispose();
+                }
             }
 		}
 

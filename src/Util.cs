@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Small helpers shared by the game's scripts.
 /// </summary>
@@ -18,5 +20,78 @@ public static class Util
     public static string ToStringShort(object obj)
     {
         return obj == null ? "null" : ToStringShort(obj.ToString());
+    }
+
+    public static Color SetA(this Color color, float a)
+    {
+        color.a = a;
+        return color;
+    }
+
+    /// <summary>
+    /// A copy of the material drawn with another shader.
+    /// </summary>
+    public static Material NewMaterial(this Material material, Shader shader)
+    {
+        Material copy = new Material(material);
+        copy.shader = shader;
+        return copy;
+    }
+
+    public static void SetLocal(Transform transform, float x, float y, float z)
+    {
+        transform.localPosition = new Vector3(x, y, z);
+    }
+
+    public static void SetLocalX(Transform transform, float x)
+    {
+        Vector3 position = transform.localPosition;
+        position.x = x;
+        transform.localPosition = position;
+    }
+
+    public static T GetOrAddComponent<T>(GameObject gameObject) where T : Component
+    {
+        T component = gameObject.GetComponent<T>();
+        return component != null ? component : gameObject.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// The first object of that name below the parent, searched depth first; null when there is none.
+    /// </summary>
+    public static Transform FindChildInHierarchy(Component parent, string name)
+    {
+        foreach (Transform child in parent.transform)
+        {
+            Transform found = child.name == name ? child : FindChildInHierarchy(child, name);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// The component of the named child, a direct child or, when recursive, any below.
+    /// </summary>
+    public static T FindComponent<T>(Transform parent, string name, bool recursive) where T : Component
+    {
+        Transform child = recursive ? FindChildInHierarchy(parent, name) : parent.Find(name);
+        return child != null ? child.GetComponent<T>() : null;
+    }
+
+    /// <summary>
+    /// Fills the field with the component of the named child, reporting when it is missing.
+    /// </summary>
+    public static void GetComponent<T>(Component owner, ref T field, string name) where T : Component
+    {
+        TryGetComponent(owner, ref field, name);
+        HdDebug.Assert(field != null, string.Format("{0} has no {1} on a child named {2}.", owner.name, typeof(T).Name, name));
+    }
+
+    public static void TryGetComponent<T>(Component owner, ref T field, string name) where T : Component
+    {
+        field = FindComponent<T>(owner.transform, name, true);
     }
 }

@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> mComponents = new List<Component>();
         internal bool mDontDestroyOnLoad;
+        internal bool mIsAsset;
         bool mActiveSelf = true;
         Transform mTransform;
 
@@ -21,8 +22,10 @@ namespace UnityEngine
             foreach (Type t in components) AddComponent(t);
         }
 
-        GameObject(string name, bool register)
+        // An object that is not registered is an asset (a prefab): it is not in the scene and never runs.
+        internal GameObject(string name, bool register)
         {
+            mIsAsset = !register;
             this.name = name;
             mTransform = new Transform();
             mTransform.mGameObject = this;
@@ -87,13 +90,13 @@ namespace UnityEngine
             {
                 foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                 {
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+                    if (needed != null && GetComponent(needed) == null) { if (mIsAsset) CreateComponent(needed); else AddComponent(needed); }
                 }
             }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.mGameObject = this;
             mComponents.Add(c);
-            if (c is MonoBehaviour mb) Player.Register(mb);
+            if (c is MonoBehaviour mb && !mIsAsset) Player.Register(mb);
             return c;
         }
 

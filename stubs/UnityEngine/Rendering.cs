@@ -23,9 +23,32 @@ namespace UnityEngine
         public virtual int height { get; set; }
     }
 
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1280;
+        public static int height { get; private set; } = 720;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+    }
+
     public class Material : Object
     {
         readonly Dictionary<string, Color> mColors = new Dictionary<string, Color>();
+        readonly Dictionary<string, float> mFloats = new Dictionary<string, float>();
+        readonly Dictionary<string, Vector4> mVectors = new Dictionary<string, Vector4>();
         readonly Dictionary<string, Vector2> mOffsets = new Dictionary<string, Vector2>();
         readonly Dictionary<string, Vector2> mScales = new Dictionary<string, Vector2>();
 
@@ -35,12 +58,21 @@ namespace UnityEngine
         {
             shader = source.shader;
             name = source.name;
+            mainTexture = source.mainTexture;
             foreach (var p in source.mColors) mColors[p.Key] = p.Value;
+            foreach (var p in source.mFloats) mFloats[p.Key] = p.Value;
+            foreach (var p in source.mVectors) mVectors[p.Key] = p.Value;
             foreach (var p in source.mOffsets) mOffsets[p.Key] = p.Value;
             foreach (var p in source.mScales) mScales[p.Key] = p.Value;
         }
 
         public Shader shader { get; set; }
+        public Texture mainTexture { get; set; }
+
+        public float GetFloat(string propertyName) { return mFloats.TryGetValue(propertyName, out float f) ? f : 0f; }
+        public void SetFloat(string propertyName, float value) { mFloats[propertyName] = value; }
+        public Vector4 GetVector(string propertyName) { return mVectors.TryGetValue(propertyName, out Vector4 v) ? v : Vector4.zero; }
+        public void SetVector(string propertyName, Vector4 vector) { mVectors[propertyName] = vector; }
 
         public Color GetColor(string propertyName) { return mColors.TryGetValue(propertyName, out Color c) ? c : new Color(0f, 0f, 0f, 0f); }
         public void SetColor(string propertyName, Color color) { mColors[propertyName] = color; }
@@ -82,7 +114,36 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer { }
 
-    public class Camera : Behaviour { }
+    public class Camera : Behaviour
+    {
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public int pixelWidth { get { return Screen.width; } }
+        public int pixelHeight { get { return Screen.height; } }
+        public float aspect { get { return (float)pixelWidth / pixelHeight; } }
+
+        // Screen pixels to world space; z is the distance in front of the camera.
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            Vector3 v = ScreenToViewportPoint(position);
+            float halfHeight = orthographic ? orthographicSize : position.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            return transform.TransformPoint(new Vector3((v.x * 2f - 1f) * halfHeight * aspect, (v.y * 2f - 1f) * halfHeight, position.z));
+        }
+
+        public Vector3 ScreenToViewportPoint(Vector3 position)
+        {
+            return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 local = transform.InverseTransformPoint(position);
+            float halfHeight = orthographic ? orthographicSize : local.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            return new Vector3((local.x / (halfHeight * aspect) + 1f) * 0.5f, (local.y / halfHeight + 1f) * 0.5f, local.z);
+        }
+    }
 
     public class Light : Behaviour
     {

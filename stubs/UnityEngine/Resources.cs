@@ -26,11 +26,18 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
+        static readonly System.Collections.Generic.Dictionary<string, Object> sLoaded = new System.Collections.Generic.Dictionary<string, Object>();
+
+        // The same path gives the same asset each time.
         public static Object Load(string path, Type systemTypeInstance)
         {
             string file = FindFile(path);
             if (file == null) return null;
-            Object asset = ReadAsset(file, File.ReadAllBytes(file));
+            if (!sLoaded.TryGetValue(file, out Object asset))
+            {
+                asset = ReadAsset(file, File.ReadAllBytes(file));
+                sLoaded[file] = asset;
+            }
             return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
         }
 
@@ -40,6 +47,8 @@ namespace UnityEngine
             string name = Path.GetFileNameWithoutExtension(file);
             switch (Path.GetExtension(file).ToLowerInvariant())
             {
+                case ".prefab":
+                    return Prefab.Read(name, Encoding.UTF8.GetString(bytes));
                 case ".wav":
                 case ".ogg":
                 case ".mp3":

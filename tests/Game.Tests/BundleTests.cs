@@ -13,8 +13,8 @@ public class BundleTests : EngineTest
 
     public BundleTests()
     {
-        ClearStatic(typeof(PackageDataManager), "sInstance");
-        ClearStatic(typeof(AssetLoader), "sInstance");
+        ClearStatic(typeof(Singleton<PackageDataManager>), "sInstance");
+        ClearStatic(typeof(Singleton<AssetLoader>), "sInstance");
     }
 
     // As the game's start does it: create, initialise, then let the jobs run.

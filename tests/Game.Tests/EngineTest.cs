@@ -34,9 +34,29 @@ public abstract class EngineTest : IDisposable
         type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
     }
 
+    /// <summary>
+    /// Starts bundles and the sound manager as the game's start does, and runs the frames they take.
+    /// </summary>
+    protected static void StartSound()
+    {
+        ClearStatic(typeof(Singleton<PackageDataManager>), "sInstance");
+        ClearStatic(typeof(Singleton<AssetLoader>), "sInstance");
+        ClearStatic(typeof(Zenmetor.SoundManager.Internals.UpdatePump), "_instance");
+        ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_instance");
+        ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_configBundle");
+        ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_bundleHandles");
+        AudioListener.pause = false;
+        BundleManager bundles = new GameObject("BundleManager").AddComponent<BundleManager>();
+        bundles.Initialize();
+        bundles.SetSystemUpdateFinished();
+        Zenmetor.SoundManager.SoundManager.StartLoadingMainAudioBundles();
+        Player.Run(4);
+    }
+
     public virtual void Dispose()
     {
         Console.SetOut(mOut);
+        Assert.DoesNotContain("Unhandled exception: ", Log);
         Player.Reset();
     }
 }

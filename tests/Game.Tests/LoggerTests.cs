@@ -8,7 +8,7 @@ public class LoggerTests : EngineTest
     static void LogThrough(Type owner, int level, string message)
     {
         Type logger = owner.GetNestedType("Logger", BindingFlags.NonPublic);
-        object instance = logger.BaseType.GetProperty("Instance").GetValue(null);
+        object instance = logger.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
         logger.GetMethod("Log").Invoke(instance, new object[] { level, message });
     }
 

@@ -6,17 +6,6 @@ using Zenmetor.SoundManager.Internals;
 
 public class SoundTests : EngineTest
 {
-    public SoundTests()
-    {
-        ClearStatic(typeof(PackageDataManager), "sInstance");
-        ClearStatic(typeof(AssetLoader), "sInstance");
-        ClearStatic(typeof(UpdatePump), "_instance");
-        ClearStatic(typeof(SoundManager), "_instance");
-        ClearStatic(typeof(SoundManager), "_configBundle");
-        ClearStatic(typeof(SoundManager), "_bundleHandles");
-        AudioListener.pause = false;
-    }
-
     static AudioSource Source(string name)
     {
         return GameObject.Find("ZZZ_SoundManager").transform.Find(name).GetComponent<AudioSource>();
@@ -25,12 +14,7 @@ public class SoundTests : EngineTest
     [Fact]
     public void SoundManagerLoadsItsBundlesThenPlaysEffectsAndMusic()
     {
-        BundleManager bundles = new GameObject("BundleManager").AddComponent<BundleManager>();
-        bundles.Initialize();
-        bundles.SetSystemUpdateFinished();
-        SoundManager.StartLoadingMainAudioBundles();
-        Assert.Null(SoundManager.Instance);
-        Player.Run(4);
+        StartSound();
         Assert.NotNull(SoundManager.Instance);
 
         Assert.Null(SoundManager.Instance.GetEffect("no_such_effect"));
@@ -73,6 +57,7 @@ public class SoundTests : EngineTest
     [Fact]
     public void ScheduledActionRunsOnThePumpWithoutCountingAppPause()
     {
+        ClearStatic(typeof(UpdatePump), "_instance");
         var fired = new List<float>();
         float start = UpdatePump.Instance.realGameTime;
         new ScheduledAction().Schedule(0.5f, args => fired.Add(UpdatePump.Instance.realGameTime), null);

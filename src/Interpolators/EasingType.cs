@@ -1,0 +1,9 @@
+namespace Interpolators
+{
+    public enum EasingType
+    {
+        Linear,
+        CubicOut,
+        QuinticOut,
+    }
+}
