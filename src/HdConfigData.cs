@@ -1,14 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's settings from Config/HdConfig: whether data comes from the content server, and its
-/// address.
+/// The game's settings from Config/HdConfig: whether data comes from the content server, its address,
+/// and the time server's.
 /// </summary>
 public static class HdConfigData
 {
 	private static bool sLoaded;
 	private static bool sLoadDataFromServer;
 	private static string sContentServerUrl;
+	private static string sTimeServerUrl;
 
 	public static bool LoadDataFromServer
 	{
@@ -38,6 +39,20 @@ public static class HdConfigData
 		}
 	}
 
+	public static string TimeServerUrl
+	{
+		get
+		{
+			Load();
+			return sTimeServerUrl;
+		}
+		set
+		{
+			Load();
+			sTimeServerUrl = value;
+		}
+	}
+
 	private static void Load()
 	{
 		if (sLoaded)
@@ -51,6 +66,7 @@ public static class HdConfigData
 		{
 			sLoadDataFromServer = HdXmlUtils.GetBool(reader.GetDoc().DocumentElement, "loadDataFromServer", false);
 			sContentServerUrl = HdXmlUtils.GetString(reader.GetDoc().DocumentElement, "contentServer", null);
+			sTimeServerUrl = HdXmlUtils.GetString(reader.GetDoc().DocumentElement, "timeServer", null);
 		}
 	}
 }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using System.Xml;
+using Zenmetor.Localization;
 
 /// <summary>
 /// The game's texts by key, read from Localization/English.xml:
@@ -17,10 +17,7 @@ public class HdLocalizationManager
         HdXmlReader reader = new HdXmlReader(TablePath);
         if (reader.IsOkay)
         {
-            foreach (XmlNode node in reader.GetDoc().DocumentElement.SelectNodes("string"))
-            {
-                mStrings[HdXmlUtils.GetString(node, "key")] = node.InnerText;
-            }
+            mStrings = StringTable.Read(reader.GetDoc());
         }
     }
 

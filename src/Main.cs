@@ -1,10 +1,15 @@
 using UnityEngine;
+using Zenmetor.SoundManager;
 
 /// <summary>
-/// The game's root object, kept for the whole run: it holds the UI.
+/// The game's root object, kept for the whole run. Made by App.Create, it loads the game's data and
+/// the player's save and starts the subsystems: the UI, bundles and their maps, the sound manager and
+/// the plugins, which it updates every frame. A save asked for during a frame is written at its end.
 /// </summary>
 public class Main : MonoBehaviour
 {
+    public const string PluginConfigPath = "Config/Plugins.xml";
+
     private static Main sInstance;
 
     public static Main Instance
@@ -17,13 +22,69 @@ public class Main : MonoBehaviour
         get { return sInstance != null; }
     }
 
+    public string m_CountryCode;
+    public bool TryShowEnergyCVA;
+
     public NUIManager Nui { get; private set; }
+    public Events Events { get; private set; }
+    public AppGame AppGame { get; private set; }
+    public PlayerInfo PlayerInfo { get; private set; }
+    public GameData Data { get; private set; }
+    public GameSettings Settings { get; private set; }
+    public GameOptions RobocopSettings { get; private set; }
+    public ShopData ShopData { get; private set; }
 
     private void Awake()
     {
         sInstance = this;
         DontDestroyOnLoad(gameObject);
+
+        Events = new Events();
+        Settings = GameSettings.Load();
+        Data = GameData.Load();
+        ShopData = ShopData.Load();
+        PlayerInfo = PlayerInfo.Load();
+        RobocopSettings = new GameOptions();
         Nui = NUIManager.Create(transform);
+        AppGame = new AppGame();
+        AppGame.Init(Events);
+
+        BundleManager bundleManager = gameObject.AddComponent<BundleManager>();
+        bundleManager.Initialize();
+        bundleManager.SetSystemUpdateFinished();
+        SoundManager.StartLoadingMainAudioBundles();
+
+        // Transactions that the receipt server has validated are finished here.
+        Singleton<PluginManager>.Instance.AddInitialisedDelegate(() =>
+            Singleton<PluginManager>.Instance.Iap.onTransactionCompleted += (productId, quantity, transactionId, receipt) =>
+                Singleton<PluginManager>.Instance.Iap.FinalizeTransaction(productId));
+        bundleManager.LoadTextAsync(PluginConfigPath, Singleton<PluginManager>.Instance.OnDataLoaded, BundleJob.AssetType.Config);
+        HdDebug.Log("Main: started.");
+    }
+
+    private void Update()
+    {
+        Singleton<PluginManager>.Instance.Update(Time.deltaTime);
+    }
+
+    private void LateUpdate()
+    {
+        if (PlayerInfo.IsDirty)
+        {
+            PlayerInfo.SaveImmediate();
+        }
+    }
+
+    public void LoadScene(string sceneName)
+    {
+        SceneLoader.Load(sceneName);
+    }
+
+    public void ShowNetworkPopup(string title, string text)
+    {
+        InfoPopup popup = InfoPopup.Open();
+        popup.Init(title, text);
+        popup.AddButton(Singleton<HdLocalizationManager>.Instance.Localize("generic_ok"));
     }
 
     private void OnDestroy()

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -22,6 +24,28 @@ public class NUIManager : MonoBehaviour
             }
             return _fader;
         }
+    }
+
+    public HudScreen hud { get; private set; }
+
+    public void ShowPausePopup()
+    {
+        PausePopup.Open();
+    }
+
+    public void OpenCutsceneScreen(List<string> cutscenes, Action onDone)
+    {
+        CutsceneScreen.Open(cutscenes, onDone);
+    }
+
+    public void OpenEventScreen(MissionData mission, bool withFade)
+    {
+        EventScreen.Open(mission);
+    }
+
+    public void OpenHudScreen()
+    {
+        hud = HudScreen.Open();
     }
 
     public static NUIManager Create(Transform parent)

@@ -30,4 +30,9 @@ public static class UIUtil
     {
         return Screen.width;
     }
+
+    public static string FormatHcCurrencyString(int amount)
+    {
+        return string.Format("{0} HC", amount);
+    }
 }

@@ -94,4 +94,33 @@ public static class Util
     {
         field = FindComponent<T>(owner.transform, name, true);
     }
+
+    /// <summary>
+    /// The parts between separators, trimmed, leaving out empty ones.
+    /// </summary>
+    public static string[] Split(string text, string separator)
+    {
+        System.Collections.Generic.List<string> parts = new System.Collections.Generic.List<string>();
+        foreach (string part in text.Split(new string[] { separator }, System.StringSplitOptions.None))
+        {
+            if (part.Trim().Length > 0)
+            {
+                parts.Add(part.Trim());
+            }
+        }
+        return parts.ToArray();
+    }
+
+    public static bool IsServerTimeAvailable()
+    {
+        return ServerTime.GetCurrentUTCTime() != System.DateTime.MinValue;
+    }
+
+    /// <summary>
+    /// The server's UTC time, which the player cannot change on the device.
+    /// </summary>
+    public static System.DateTime ReliableUtcNow
+    {
+        get { return ServerTime.GetCurrentUTCTime(); }
+    }
 }

@@ -48,9 +48,15 @@ public class App : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Creates Main, which sets the game's subsystems going.
+    /// </summary>
     public void Create()
     {
-
+        if (!Main.Exists)
+        {
+            new GameObject("Main").AddComponent<Main>();
+        }
     }
 
     /// <summary>

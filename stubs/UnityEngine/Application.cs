@@ -4,8 +4,23 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum RuntimePlatform { LinuxEditor, IPhonePlayer, Android }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
     public static class Application
     {
+        // The stand-in plays the game as the editor does.
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxEditor; } }
+        public static bool isPlaying { get { return true; } }
+
+        // The device's network: the host and tests may switch it off.
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        public static string persistentDataPath { get { return System.IO.Path.Combine(System.AppContext.BaseDirectory, "PersistentData"); } }
+
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+
         static readonly List<string> sLevels = new List<string>();
 
         // The folder of the program, which holds Resources/.

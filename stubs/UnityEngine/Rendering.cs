@@ -10,6 +10,8 @@ namespace UnityEngine
 
         public static Shader Find(string name) { return new Shader { name = name }; }
 
+        public static void WarmupAllShaders() { }
+
         public static void SetGlobalColor(string propertyName, Color color) { sGlobalColors[propertyName] = color; }
         public static Color GetGlobalColor(string propertyName)
         {

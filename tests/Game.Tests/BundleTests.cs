@@ -11,12 +11,6 @@ public class BundleTests : EngineTest
 {
     readonly List<string> mLoaded = new List<string>();
 
-    public BundleTests()
-    {
-        ClearStatic(typeof(Singleton<PackageDataManager>), "sInstance");
-        ClearStatic(typeof(Singleton<AssetLoader>), "sInstance");
-    }
-
     // As the game's start does it: create, initialise, then let the jobs run.
     static BundleManager StartBundleManager()
     {
@@ -129,7 +123,7 @@ public class BundleTests : EngineTest
         Assert.Equal("common", map.GetBundlePath("common"));
         Assert.Null(map.GetBundlePath("Common"));
         Assert.Contains("home.unity", map.GetFileList());
-        Assert.Equal(11, map.GetBundleList().Count);
+        Assert.Equal(12, map.GetBundleList().Count);
     }
 
     [Fact]

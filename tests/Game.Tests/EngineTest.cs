@@ -17,6 +17,22 @@ public abstract class EngineTest : IDisposable
     {
         Player.Reset();
         Console.SetOut(mLog);
+        ClearStatic(typeof(Singleton<PackageDataManager>), "sInstance");
+        ClearStatic(typeof(Singleton<AssetLoader>), "sInstance");
+        ClearStatic(typeof(Singleton<PluginManager>), "sInstance");
+        ClearStatic(typeof(Zenmetor.SoundManager.Internals.UpdatePump), "_instance");
+        ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_instance");
+        ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_configBundle");
+        ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_bundleHandles");
+        AudioListener.pause = false;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Zenmetor.IAP.AIAP.TestCompletesPurchases = false;
+        GameAnalytics.paymentGroup = GameAnalytics.PaymentGroup.NonPayers;
+        PlayerPrefs.DeleteAll();
+        if (System.IO.Directory.Exists(Application.persistentDataPath))
+        {
+            System.IO.Directory.Delete(Application.persistentDataPath, true);
+        }
     }
 
     protected string Log { get { return mLog.ToString(); } }
@@ -39,13 +55,6 @@ public abstract class EngineTest : IDisposable
     /// </summary>
     protected static void StartSound()
     {
-        ClearStatic(typeof(Singleton<PackageDataManager>), "sInstance");
-        ClearStatic(typeof(Singleton<AssetLoader>), "sInstance");
-        ClearStatic(typeof(Zenmetor.SoundManager.Internals.UpdatePump), "_instance");
-        ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_instance");
-        ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_configBundle");
-        ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_bundleHandles");
-        AudioListener.pause = false;
         BundleManager bundles = new GameObject("BundleManager").AddComponent<BundleManager>();
         bundles.Initialize();
         bundles.SetSystemUpdateFinished();

@@ -57,7 +57,6 @@ public class SoundTests : EngineTest
     [Fact]
     public void ScheduledActionRunsOnThePumpWithoutCountingAppPause()
     {
-        ClearStatic(typeof(UpdatePump), "_instance");
         var fired = new List<float>();
         float start = UpdatePump.Instance.realGameTime;
         new ScheduledAction().Schedule(0.5f, args => fired.Add(UpdatePump.Instance.realGameTime), null);

@@ -9,6 +9,7 @@ public class UiTests : EngineTest
     public UiTests()
     {
         mMain = Add<Main>("Main");
+        Player.Run(4);
     }
 
     static T Child<T>(GameObject parent, string name, Vector3 scale) where T : Component
@@ -151,7 +152,6 @@ public class UiTests : EngineTest
     [Fact]
     public void SliderFollowsTheTouchEasesItsBarAndPlaysItsSound()
     {
-        StartSound();
         var go = new GameObject("Slider");
         go.SetActive(false);
         UIProgressBar bar = go.AddComponent<UIProgressBar>();

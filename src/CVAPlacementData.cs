@@ -1,0 +1,6 @@
+/// <summary>
+/// A placement where the player may watch a video for a reward.
+/// </summary>
+public class CVAPlacementData
+{
+}

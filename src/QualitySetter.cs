@@ -1,0 +1,7 @@
+/// <summary>
+/// The game's quality choices.
+/// </summary>
+public class QualitySetter
+{
+    public static bool PlayHavenEnabled = true;
+}

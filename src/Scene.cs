@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// The mission scene's manager, present while a mission scene is loaded.
+/// </summary>
+public class Scene : MonoBehaviour
+{
+    public static Scene inst { get; private set; }
+
+    public static Mission Mission { get; set; }
+
+    public bool IsGameStarted { get; set; }
+
+    public static bool Exists()
+    {
+        return inst != null;
+    }
+
+    private void Awake()
+    {
+        inst = this;
+    }
+
+    private void OnDestroy()
+    {
+        if (inst == this)
+        {
+            inst = null;
+            Mission = null;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Xml;
+
+/// <summary>
+/// The store's groups of items, from Data/Store.xml:
+/// &lt;store&gt;&lt;group id="iaps"&gt;&lt;item type="iap" id="gold_small" productId="..." amount="100"/&gt;&lt;/group&gt;&lt;/store&gt;
+/// </summary>
+public class StoreConfig
+{
+    private Dictionary<string, List<StoreConfigGroupItem>> _groups = new Dictionary<string, List<StoreConfigGroupItem>>();
+
+    public void Parse(XmlNode root)
+    {
+        foreach (XmlNode group in root.SelectNodes("group"))
+        {
+            List<StoreConfigGroupItem> items = new List<StoreConfigGroupItem>();
+            foreach (XmlNode node in group.SelectNodes("item"))
+            {
+                BaseShopItem item = HdXmlUtils.GetString(node, "type") == "iap" ? new IAPShopItem() : new BaseShopItem();
+                item.Parse(node);
+                StoreConfigGroupItem groupItem = new StoreConfigGroupItem();
+                groupItem.item = item;
+                items.Add(groupItem);
+            }
+            _groups[HdXmlUtils.GetString(group, "id")] = items;
+        }
+    }
+
+    /// <summary>
+    /// An empty list for a group that does not exist.
+    /// </summary>
+    public List<StoreConfigGroupItem> FindGroupItems(string groupId)
+    {
+        List<StoreConfigGroupItem> items;
+        return _groups.TryGetValue(groupId, out items) ? items : new List<StoreConfigGroupItem>();
+    }
+}
