@@ -54,12 +54,32 @@ public class Main : MonoBehaviour
         bundleManager.SetSystemUpdateFinished();
         SoundManager.StartLoadingMainAudioBundles();
 
-        // Transactions that the receipt server has validated are finished here.
-        Singleton<PluginManager>.Instance.AddInitialisedDelegate(() =>
-            Singleton<PluginManager>.Instance.Iap.onTransactionCompleted += (productId, quantity, transactionId, receipt) =>
-                Singleton<PluginManager>.Instance.Iap.FinalizeTransaction(productId));
+        Singleton<PluginManager>.Instance.AddInitialisedDelegate(OnPluginsInitialised);
         bundleManager.LoadTextAsync(PluginConfigPath, Singleton<PluginManager>.Instance.OnDataLoaded, BundleJob.AssetType.Config);
         HdDebug.Log("Main: started.");
+    }
+
+    private void OnPluginsInitialised()
+    {
+        PluginManager plugins = Singleton<PluginManager>.Instance;
+        // Transactions that the receipt server has validated are finished here.
+        plugins.Iap.onTransactionCompleted += (productId, quantity, transactionId, receipt) => plugins.Iap.FinalizeTransaction(productId);
+        // Counts this launch for the interstitial rules.
+        plugins.Mopub.SetTutorialState();
+    }
+
+    private void OnApplicationPause(bool paused)
+    {
+        if (paused)
+        {
+            // No frame may run again before the app is closed, so a pending save is written now.
+            LateUpdate();
+            Singleton<PluginManager>.Instance.ApplicationEnteredBackground();
+        }
+        else
+        {
+            Singleton<PluginManager>.Instance.ApplicationEnteredForeground();
+        }
     }
 
     private void Update()

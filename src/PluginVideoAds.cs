@@ -81,6 +81,8 @@ public class PluginVideoAds : PluginBase
         }
 
         List<Zenmetor.VideoAds.IProvider> priorityList = new List<Zenmetor.VideoAds.IProvider>();
+        ZenmetorAAds.VideoAds.onVideoStarted += OnVideoStarted;
+        ZenmetorAAds.VideoAds.onVideoFinished += OnVideoFinished;
 
         AddMessage(string.Format("Initialized."));
     }

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Net;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -129,43 +127,32 @@ public class BundleTests : EngineTest
     [Fact]
     public void FromTheContentServerBundlesComeAsZipFiles()
     {
-        var listener = new HttpListener();
-        int port = 18000 + System.Environment.ProcessId % 1000;
-        string url = "http://127.0.0.1:" + port;
-        listener.Prefixes.Add(url + "/");
-        listener.Start();
         var requests = new List<string>();
-        var server = new Thread(() =>
+        using (var server = new LocalServer(request =>
         {
-            while (listener.IsListening)
+            string path = request.Url.AbsolutePath.Substring("/bundles/".Length);
+            requests.Add(path);
+            var zip = new MemoryStream();
+            ZipFile.CreateFromDirectory(Path.Combine(HdBundleConfigData.LocalBundleFolder, path), zip);
+            return zip.ToArray();
+        }))
+        {
+            HdConfigData.LoadDataFromServer = true;
+            HdConfigData.ContentServerUrl = server.Url;
+            try
             {
-                HttpListenerContext context;
-                try { context = listener.GetContext(); } catch (HttpListenerException) { return; }
-                string path = context.Request.Url.AbsolutePath.Substring("/bundles/".Length);
-                requests.Add(path);
-                var zip = new MemoryStream();
-                ZipFile.CreateFromDirectory(Path.Combine(HdBundleConfigData.LocalBundleFolder, path), zip);
-                context.Response.OutputStream.Write(zip.ToArray());
-                context.Response.Close();
-            }
-        });
-        server.Start();
-        HdConfigData.LoadDataFromServer = true;
-        HdConfigData.ContentServerUrl = url;
-        try
-        {
-            BundleManager manager = StartBundleManager();
-            manager.LoadTextAsync("Texts/Welcome.txt", OnAsset, BundleJob.AssetType.Misc);
-            Player.Run(3);
+                BundleManager manager = StartBundleManager();
+                manager.LoadTextAsync("Texts/Welcome.txt", OnAsset, BundleJob.AssetType.Misc);
+                Player.Run(3);
 
-            Assert.True(manager.LoadFromServer);
-            Assert.Equal(new[] { "Texts/Welcome.txt=Welcome, soldier." }, mLoaded);
-            Assert.Equal(new[] { "local/bundlemaps.bundle", "common.bundle" }, requests);
-        }
-        finally
-        {
-            HdConfigData.LoadDataFromServer = false;
-            listener.Stop();
+                Assert.True(manager.LoadFromServer);
+                Assert.Equal(new[] { "Texts/Welcome.txt=Welcome, soldier." }, mLoaded);
+                Assert.Equal(new[] { "local/bundlemaps.bundle", "common.bundle" }, requests);
+            }
+            finally
+            {
+                HdConfigData.LoadDataFromServer = false;
+            }
         }
     }
 }

@@ -24,6 +24,8 @@ public abstract class EngineTest : IDisposable
         ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_instance");
         ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_configBundle");
         ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_bundleHandles");
+        ClearStatic(typeof(Zenmetor.Plugins.AAds.VideoAds), "onVideoStarted");
+        ClearStatic(typeof(Zenmetor.Plugins.AAds.VideoAds), "onVideoFinished");
         AudioListener.pause = false;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Zenmetor.IAP.AIAP.TestCompletesPurchases = false;
@@ -60,6 +62,19 @@ public abstract class EngineTest : IDisposable
         bundles.SetSystemUpdateFinished();
         Zenmetor.SoundManager.SoundManager.StartLoadingMainAudioBundles();
         Player.Run(4);
+    }
+
+    /// <summary>
+    /// Boots the game as the host does, from the first scene's Boot object, and runs the frames the
+    /// start takes.
+    /// </summary>
+    protected static Main StartGame()
+    {
+        GameObject boot = new GameObject("Boot");
+        boot.AddComponent<Intro>();
+        boot.AddComponent<Boot>();
+        Player.Run(6);
+        return Main.Instance;
     }
 
     public virtual void Dispose()

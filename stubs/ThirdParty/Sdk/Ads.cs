@@ -18,10 +18,20 @@ namespace Zenmetor.Plugins.AAds
         }
     }
 
+    // A video starts and finishes at once: there is nothing to watch here.
     public static class VideoAds
     {
-        public static void Show() { Debug.Log("[Ads] Video."); }
-        public static void Show(string adId) { Debug.Log("[Ads] Video: " + adId); }
+        public static event System.Action onVideoStarted;
+        public static event System.Action onVideoFinished;
+
+        public static void Show() { Show(null); }
+
+        public static void Show(string adId)
+        {
+            Debug.Log("[Ads] Video: " + adId);
+            if (onVideoStarted != null) onVideoStarted();
+            if (onVideoFinished != null) onVideoFinished();
+        }
     }
 
     public static class AAds
