@@ -13,6 +13,22 @@ public abstract class HdEventActionData : ScriptableObject
 
     public abstract string Type { get; }
 
-    // The event that holds this action
-    public HdEventData Owner { get; set; }
+    /// <summary>
+    /// The event that holds this action. An action loaded on its own, as an asset, runs against an
+    /// event manager of its own.
+    /// </summary>
+    public HdEventData Owner
+    {
+        get
+        {
+            if ( m_owner == null )
+            {
+                m_owner = new HdEventData( new HdEventManager() );
+            }
+            return m_owner;
+        }
+        set { m_owner = value; }
+    }
+
+    private HdEventData m_owner;
 }

@@ -34,6 +34,11 @@ public class Main : MonoBehaviour
     public GameOptions RobocopSettings { get; private set; }
     public ShopData ShopData { get; private set; }
 
+    public SceneData CurrentSceneData
+    {
+        get { return new SceneData(Application.loadedLevelName); }
+    }
+
     private void Awake()
     {
         sInstance = this;

@@ -9,6 +9,9 @@ public class Scene : MonoBehaviour
 
     public static Mission Mission { get; set; }
 
+    // Whether the enemies are fighting rather than patrolling.
+    public static bool WarStateEnabled { get; set; }
+
     public bool IsGameStarted { get; set; }
 
     public static bool Exists()

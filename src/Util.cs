@@ -123,4 +123,18 @@ public static class Util
     {
         get { return ServerTime.GetCurrentUTCTime(); }
     }
+
+    public static T RandomFrom<T>(this System.Collections.Generic.IEnumerable<T> items)
+    {
+        System.Collections.Generic.List<T> list = new System.Collections.Generic.List<T>(items);
+        return list[Random.Range(0, list.Count)];
+    }
+
+    /// <summary>
+    /// The nearest place on the navigation mesh; without one, the position itself.
+    /// </summary>
+    public static Vector3 SamplePosition(Vector3 position)
+    {
+        return position;
+    }
 }

@@ -17,4 +17,13 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
+
+    // Editor gizmos: nothing is drawn here.
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawIcon(Vector3 center, string name) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+    }
 }

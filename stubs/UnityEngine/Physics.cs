@@ -11,4 +11,9 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
     }
+
+    public class SphereCollider : Collider
+    {
+        public float radius { get; set; } = 0.5f;
+    }
 }

@@ -8,6 +8,8 @@
 //       :UISprite color=1,1,1,0.5
 //
 // Objects take position, scale and active; components take their fields or properties by name.
+// An asset file ("*.asset") whose first line is such a component line is a ScriptableObject of that
+// type with those values.
 // A value is a number, bool, enum name, comma separated vector or colour, quoted text, or
 // @Path/To/Child for a reference to that object (or its component of the field's type).
 using System;
@@ -70,6 +72,24 @@ namespace UnityEngine
             return root;
         }
 
+        // Null when the text is not a ScriptableObject line.
+        internal static Object ReadScriptableObject(string text)
+        {
+            foreach (string raw in text.Split('\n'))
+            {
+                string body = raw.Trim();
+                if (body.Length == 0 || body.StartsWith("#")) continue;
+                if (!body.StartsWith(":")) return null;
+                string head = body.Split(' ')[0];
+                Type type = FindType(head.Substring(1));
+                if (!typeof(ScriptableObject).IsAssignableFrom(type)) return null;
+                Object asset = ScriptableObject.CreateInstance(type);
+                foreach (Match m in sPair.Matches(body.Substring(head.Length))) Set(asset, m.Groups[1].Value, m.Groups[2].Value, null);
+                return asset;
+            }
+            return null;
+        }
+
         static Type FindType(string name)
         {
             if (sTypes.TryGetValue(name, out Type found)) return found;
@@ -77,7 +97,7 @@ namespace UnityEngine
             {
                 foreach (Type t in assembly.GetTypes())
                 {
-                    if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) found = t;
+                    if ((t.Name == name || t.FullName == name) && typeof(Object).IsAssignableFrom(t)) found = t;
                 }
             }
             if (found == null) throw new ArgumentException("Prefab: no component type " + name);
@@ -85,7 +105,7 @@ namespace UnityEngine
             return found;
         }
 
-        static void Set(Component c, string member, string value, GameObject root)
+        static void Set(Object c, string member, string value, GameObject root)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
             for (Type t = c.GetType(); t != null; t = t.BaseType)

@@ -49,6 +49,11 @@ namespace UnityEngine
             {
                 case ".prefab":
                     return Prefab.Read(name, Encoding.UTF8.GetString(bytes));
+                case ".asset":
+                    Object asset = Prefab.ReadScriptableObject(Encoding.UTF8.GetString(bytes));
+                    if (asset == null) goto default;
+                    asset.name = name;
+                    return asset;
                 case ".wav":
                 case ".ogg":
                 case ".mp3":

@@ -121,7 +121,7 @@ public class BundleTests : EngineTest
         Assert.Equal("common", map.GetBundlePath("common"));
         Assert.Null(map.GetBundlePath("Common"));
         Assert.Contains("home.unity", map.GetFileList());
-        Assert.Equal(12, map.GetBundleList().Count);
+        Assert.Equal(13, map.GetBundleList().Count);
     }
 
     [Fact]

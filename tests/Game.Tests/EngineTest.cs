@@ -44,6 +44,11 @@ public abstract class EngineTest : IDisposable
         return new GameObject(name).AddComponent<T>();
     }
 
+    protected static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True(expected == actual, string.Format("Expected {0:F4}, {1:F4}, {2:F4} but got {3:F4}, {4:F4}, {5:F4}", expected.x, expected.y, expected.z, actual.x, actual.y, actual.z));
+    }
+
     /// <summary>
     /// Clears a game singleton kept in a static field, as a fresh start of the game would find it.
     /// </summary>
