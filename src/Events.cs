@@ -6,6 +6,7 @@ using System;
 public class Events
 {
     public Action onAppSuspended = delegate { };
+    public Action onCameraLateUpdate = delegate { };
     public Action onFinishTutorial = delegate { };
     // before, now
     public Action<int, int> onHardCurrencyChanged = delegate { };

@@ -1,7 +1,9 @@
 using UnityEngine;
+using Zenmetor.SoundManager;
 
 /// <summary>
-/// Play has no sound logic in either branch, so the fields have no effect.
+/// Plays the named sound through the sound manager; a looping one keeps playing on its own instance.
+/// The sound manager has no 3D sound, so is3d changes nothing.
 /// </summary>
 public class PlaySound : UniversalAction
 {
@@ -10,9 +12,14 @@ public class PlaySound : UniversalAction
 	public bool is3d;
 	
 	protected override void Play() {
-		if (is3d) {
+		ISoundEffect effect = SoundManager.Instance.GetEffect(sound);
+		if (effect != null && loop) {
+			ISoundEffectInstance instance = effect.SpawnInstance();
+			instance.loop = true;
+			instance.Play();
 		}
-		else {
+		else if (effect != null) {
+			effect.Play();
 		}
 	}
 }

@@ -14,6 +14,25 @@ public class Scene : MonoBehaviour
 
     public bool IsGameStarted { get; set; }
 
+    public GameCamera gameCamera;
+    public UnityEngine.Camera mainCamera;
+    public Character player;
+
+    public static GameCamera Camera
+    {
+        get { return inst.gameCamera; }
+    }
+
+    public static UnityEngine.Camera MainCamera
+    {
+        get { return inst.mainCamera; }
+    }
+
+    public static Character Player
+    {
+        get { return inst.player; }
+    }
+
     public static bool Exists()
     {
         return inst != null;

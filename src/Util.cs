@@ -137,4 +137,21 @@ public static class Util
     {
         return position;
     }
+
+    public static T FindComponentInParents<T>(GameObject gameObject) where T : Component
+    {
+        return gameObject.GetComponentInParent<T>();
+    }
+
+    // Each part at random between minus and plus its amplitude.
+    public static Vector3 RandomVector(Vector3 amplitude)
+    {
+        return new Vector3(Random.Range(-amplitude.x, amplitude.x), Random.Range(-amplitude.y, amplitude.y), Random.Range(-amplitude.z, amplitude.z));
+    }
+
+    public static Vector3 ZeroY(Vector3 v)
+    {
+        v.y = 0f;
+        return v;
+    }
 }

@@ -218,6 +218,18 @@ namespace UnityEngine
             }
         }
 
+        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+        {
+            var all = new List<GameObject>();
+            CollectHierarchy(this, all);
+            bool received = false;
+            foreach (GameObject go in all) received |= Deliver(go, methodName, value);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+            {
+                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+            }
+        }
+
         static bool Deliver(GameObject go, string methodName, object value)
         {
             if (go.mDestroyed || !go.activeInHierarchy) return false;

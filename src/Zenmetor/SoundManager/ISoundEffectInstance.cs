@@ -10,5 +10,8 @@ namespace Zenmetor.SoundManager
         void Play();
 
         void Stop();
+
+        // Whether it plays again from the start when it ends; the effect's configuration sets it first.
+        bool loop { get; set; }
     }
 }

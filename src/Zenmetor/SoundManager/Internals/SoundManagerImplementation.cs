@@ -194,6 +194,12 @@ namespace Zenmetor.SoundManager.Internals
                 _source.Stop();
             }
 
+            public bool loop
+            {
+                get { return _source.loop; }
+                set { _source.loop = value; }
+            }
+
             public void Dispose()
             {
                 _source.Stop();
