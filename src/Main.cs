@@ -33,6 +33,7 @@ public class Main : MonoBehaviour
     public GameSettings Settings { get; private set; }
     public GameOptions RobocopSettings { get; private set; }
     public ShopData ShopData { get; private set; }
+    public QualitySetter QualitySetter { get; private set; }
 
     public SceneData CurrentSceneData
     {
@@ -50,6 +51,7 @@ public class Main : MonoBehaviour
         ShopData = ShopData.Load();
         PlayerInfo = PlayerInfo.Load();
         RobocopSettings = new GameOptions();
+        QualitySetter = new QualitySetter();
         Nui = NUIManager.Create(transform);
         AppGame = new AppGame();
         AppGame.Init(Events);

@@ -9,7 +9,9 @@ public class PostEffect
     public enum PipelineResetStatus
     {
         Reset,
-        DontReset
+        DontReset,
+        CfgChangeRequiresPipelineReset = Reset,
+        CfgChangeDoesNotRequirePipelineReset = DontReset
     }
 
     private bool _visible;

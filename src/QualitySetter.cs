@@ -4,4 +4,6 @@
 public class QualitySetter
 {
     public static bool PlayHavenEnabled = true;
+
+    public bool BlastWaveEnabled = true;
 }

@@ -17,6 +17,12 @@ public class Scene : MonoBehaviour
     public GameCamera gameCamera;
     public UnityEngine.Camera mainCamera;
     public Character player;
+    public GamePostEffects postEffects;
+
+    public static GamePostEffects PostEffects
+    {
+        get { return inst.postEffects; }
+    }
 
     public static GameCamera Camera
     {

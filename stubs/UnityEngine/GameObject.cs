@@ -76,6 +76,8 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
+        public Component AddComponent(string className) { return AddComponent(Prefab.FindType(className)); }
+
         public Component AddComponent(Type type)
         {
             Component c = CreateComponent(type);
@@ -264,10 +266,16 @@ namespace UnityEngine
         {
             if (mDestroyed) return;
             foreach (Transform child in mTransform.mChildren.ToArray()) child.gameObject.DestroyNow();
+            // Every component hears OnDestroy while its siblings can still be found.
             foreach (Component c in mComponents.ToArray())
             {
-                if (!(c is Transform)) c.DestroyNow();
+                if (!(c is Transform) && !c.mDestroyed) c.OnDestroying();
             }
+            foreach (Component c in mComponents.ToArray())
+            {
+                if (!(c is Transform)) c.mDestroyed = true;
+            }
+            mComponents.RemoveAll(c => !(c is Transform));
             mTransform.SetParentRaw(null);
             mTransform.mDestroyed = true;
             base.DestroyNow();

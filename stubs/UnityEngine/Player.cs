@@ -44,6 +44,7 @@ namespace UnityEngine
             Call("Update");
             RunCoroutines(false);
             Call("LateUpdate");
+            foreach (Object camera in Object.FindObjectsOfType(typeof(Camera))) ((Camera)camera).Render();
             RunCoroutines(true);
             EndDestroyed();
         }

@@ -10,8 +10,9 @@
 // Objects take position, scale and active; components take their fields or properties by name.
 // An asset file ("*.asset") whose first line is such a component line is a ScriptableObject of that
 // type with those values.
-// A value is a number, bool, enum name, comma separated vector or colour, quoted text, or
-// @Path/To/Child for a reference to that object (or its component of the field's type).
+// A value is a number, bool, enum name, comma separated vector or colour, quoted text, a shader's
+// name, a texture's name (a blank placeholder), or @Path/To/Child for a reference to that object (or
+// its component of the field's type); @. is the prefab's root.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -90,7 +91,7 @@ namespace UnityEngine
             return null;
         }
 
-        static Type FindType(string name)
+        internal static Type FindType(string name)
         {
             if (sTypes.TryGetValue(name, out Type found)) return found;
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
@@ -121,17 +122,20 @@ namespace UnityEngine
         static object Value(Type type, string value, GameObject root)
         {
             if (root == null) return Parse(type, value);
-            Transform target = root.transform.Find(value);
+            Transform target = value == "." ? root.transform : root.transform.Find(value);
             if (target == null) throw new ArgumentException("Prefab: no object " + value);
             return type == typeof(GameObject) ? (object)target.gameObject : target.gameObject.GetComponent(type);
         }
 
         static object Parse(Type type, string value)
         {
-            if (value.StartsWith("\"")) return value.Trim('"');
+            if (value.StartsWith("\"")) value = value.Trim('"');
             if (type.IsEnum) return Enum.Parse(type, value);
             if (type == typeof(string)) return value;
             if (type == typeof(bool)) return bool.Parse(value);
+            if (type == typeof(Shader)) return Shader.Find(value);
+            if (typeof(Texture).IsAssignableFrom(type)) return new Texture2D(1, 1) { name = value };
+            if (type == typeof(LayerMask)) return (LayerMask)int.Parse(value, CultureInfo.InvariantCulture);
             if (type == typeof(int)) return int.Parse(value, CultureInfo.InvariantCulture);
             if (type == typeof(float)) return float.Parse(value, CultureInfo.InvariantCulture);
             string[] parts = value.Split(',');

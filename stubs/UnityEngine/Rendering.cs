@@ -7,6 +7,14 @@ namespace UnityEngine
     public class Shader : Object
     {
         static readonly Dictionary<string, Color> sGlobalColors = new Dictionary<string, Color>();
+        static readonly Dictionary<string, object> sGlobals = new Dictionary<string, object>();
+        static readonly HashSet<string> sKeywords = new HashSet<string>();
+
+        public static void EnableKeyword(string keyword) { sKeywords.Add(keyword); }
+        public static void DisableKeyword(string keyword) { sKeywords.Remove(keyword); }
+        public static bool IsKeywordEnabled(string keyword) { return sKeywords.Contains(keyword); }
+        public static void SetGlobalTexture(string propertyName, Texture tex) { sGlobals[propertyName] = tex; }
+        public static void SetGlobalVector(string propertyName, Vector4 vec) { sGlobals[propertyName] = vec; }
 
         public static Shader Find(string name) { return new Shader { name = name }; }
 
@@ -51,6 +59,9 @@ namespace UnityEngine
         readonly Dictionary<string, Color> mColors = new Dictionary<string, Color>();
         readonly Dictionary<string, float> mFloats = new Dictionary<string, float>();
         readonly Dictionary<string, Vector4> mVectors = new Dictionary<string, Vector4>();
+        readonly Dictionary<string, Texture> mTextures = new Dictionary<string, Texture>();
+        readonly Dictionary<string, Matrix4x4> mMatrices = new Dictionary<string, Matrix4x4>();
+        readonly HashSet<string> mKeywords = new HashSet<string>();
         readonly Dictionary<string, Vector2> mOffsets = new Dictionary<string, Vector2>();
         readonly Dictionary<string, Vector2> mScales = new Dictionary<string, Vector2>();
 
@@ -64,6 +75,7 @@ namespace UnityEngine
             foreach (var p in source.mColors) mColors[p.Key] = p.Value;
             foreach (var p in source.mFloats) mFloats[p.Key] = p.Value;
             foreach (var p in source.mVectors) mVectors[p.Key] = p.Value;
+            foreach (var p in source.mTextures) mTextures[p.Key] = p.Value;
             foreach (var p in source.mOffsets) mOffsets[p.Key] = p.Value;
             foreach (var p in source.mScales) mScales[p.Key] = p.Value;
         }
@@ -78,6 +90,17 @@ namespace UnityEngine
 
         public Color GetColor(string propertyName) { return mColors.TryGetValue(propertyName, out Color c) ? c : new Color(0f, 0f, 0f, 0f); }
         public void SetColor(string propertyName, Color color) { mColors[propertyName] = color; }
+
+        public Texture GetTexture(string propertyName) { return mTextures.TryGetValue(propertyName, out Texture t) ? t : null; }
+        public void SetTexture(string propertyName, Texture texture) { mTextures[propertyName] = texture; }
+        public Matrix4x4 GetMatrix(string propertyName) { return mMatrices.TryGetValue(propertyName, out Matrix4x4 m) ? m : Matrix4x4.identity; }
+        public void SetMatrix(string propertyName, Matrix4x4 matrix) { mMatrices[propertyName] = matrix; }
+        public void EnableKeyword(string keyword) { mKeywords.Add(keyword); }
+        public bool IsKeywordEnabled(string keyword) { return mKeywords.Contains(keyword); }
+
+        // The pass that drawing will use; nothing is drawn here.
+        public int passCount { get; private set; }
+        public bool SetPass(int pass) { passCount++; return true; }
 
         public Vector2 GetTextureOffset(string propertyName) { return mOffsets.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.zero; }
         public void SetTextureOffset(string propertyName, Vector2 offset) { mOffsets[propertyName] = offset; }
@@ -97,6 +120,15 @@ namespace UnityEngine
             get { return mMaterial; }
             set { mMaterial = value; mInstanced = false; }
         }
+
+        public Material[] sharedMaterials
+        {
+            get { return new[] { mMaterial }; }
+            set { sharedMaterial = value.Length > 0 ? value[0] : null; }
+        }
+
+        public int lightmapIndex { get; set; } = -1;
+        public Vector4 lightmapTilingOffset { get; set; }
 
         // The first read gives this renderer its own copy of the shared material.
         public Material material
@@ -118,6 +150,46 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        public static Camera current { get; internal set; }
+
+        public Color backgroundColor { get; set; }
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public int cullingMask { get; set; } = -1;
+        public RenderTexture targetTexture { get; set; }
+        public RenderBuffer targetColorBuffer { get; private set; }
+        public RenderBuffer targetDepthBuffer { get; private set; }
+        public int renderCount { get; private set; }
+
+        public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer)
+        {
+            targetColorBuffer = colorBuffer;
+            targetDepthBuffer = depthBuffer;
+        }
+
+        public void CopyFrom(Camera other)
+        {
+            orthographic = other.orthographic;
+            orthographicSize = other.orthographicSize;
+            fieldOfView = other.fieldOfView;
+            backgroundColor = other.backgroundColor;
+            clearFlags = other.clearFlags;
+            cullingMask = other.cullingMask;
+            transform.position = other.transform.position;
+            transform.rotation = other.transform.rotation;
+        }
+
+        public void RenderWithShader(Shader shader, string replacementTag) { renderCount++; }
+
+        // A frame of this camera: its behaviours get OnPreRender and OnPostRender; nothing is drawn.
+        internal void Render()
+        {
+            current = this;
+            renderCount++;
+            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) mb.Invoke("OnPreRender", null, false);
+            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) mb.Invoke("OnPostRender", null, false);
+            current = null;
+        }
+
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
