@@ -113,6 +113,33 @@ namespace UnityEngine
             return m;
         }
 
+        public static Matrix4x4 Scale(Vector3 v)
+        {
+            return new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1f };
+        }
+
+        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
+        {
+            float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
+            return new Matrix4x4
+            {
+                m00 = f / aspect, m11 = f,
+                m22 = (zFar + zNear) / (zNear - zFar), m23 = 2f * zFar * zNear / (zNear - zFar),
+                m32 = -1f,
+            };
+        }
+
+        public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
+        {
+            return new Matrix4x4
+            {
+                m00 = 2f / (right - left), m03 = -(right + left) / (right - left),
+                m11 = 2f / (top - bottom), m13 = -(top + bottom) / (top - bottom),
+                m22 = -2f / (zFar - zNear), m23 = -(zFar + zNear) / (zFar - zNear),
+                m33 = 1f,
+            };
+        }
+
         public Matrix4x4 transpose
         {
             get

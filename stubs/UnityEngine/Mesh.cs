@@ -37,6 +37,23 @@ namespace UnityEngine
         public int[] GetIndices(int submesh) { return (int[])mIndices.Clone(); }
         public MeshTopology GetTopology(int submesh) { return mTopology; }
 
+        // Each vertex's normal is the normalised sum of the faces around it.
+        public void RecalculateNormals()
+        {
+            var n = new Vector3[mVertices.Length];
+            if (mTopology == MeshTopology.Triangles)
+            {
+                for (int i = 0; i + 2 < mIndices.Length; i += 3)
+                {
+                    int a = mIndices[i], b = mIndices[i + 1], c = mIndices[i + 2];
+                    Vector3 face = Vector3.Cross(mVertices[b] - mVertices[a], mVertices[c] - mVertices[a]);
+                    n[a] += face; n[b] += face; n[c] += face;
+                }
+            }
+            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+            normals = n;
+        }
+
         public void RecalculateBounds()
         {
             if (mVertices.Length == 0) { bounds = new Bounds(); return; }

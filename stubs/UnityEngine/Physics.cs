@@ -38,6 +38,30 @@ namespace UnityEngine
             }
         }
 
+        // Every collider whose bounds the ray enters within maxDistance, with the distance to where it enters.
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
+        {
+            direction = direction.normalized;
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in Colliders(layerMask))
+            {
+                Bounds b = c.bounds;
+                float near = 0f, far = maxDistance;
+                bool hit = true;
+                for (int axis = 0; axis < 3 && hit; axis++)
+                {
+                    float o = origin[axis], d = direction[axis], min = b.min[axis], max = b.max[axis];
+                    if (Mathf.Abs(d) < 1e-8f) { hit = o >= min && o <= max; continue; }
+                    float t1 = (min - o) / d, t2 = (max - o) / d;
+                    near = Mathf.Max(near, Mathf.Min(t1, t2));
+                    far = Mathf.Min(far, Mathf.Max(t1, t2));
+                    hit = near <= far;
+                }
+                if (hit) hits.Add(new RaycastHit { distance = near, point = origin + direction * near, collider = c });
+            }
+            return hits.ToArray();
+        }
+
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
             var found = new List<Collider>();
@@ -47,6 +71,13 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
+    }
+
+    public struct RaycastHit
+    {
+        public float distance;
+        public Vector3 point;
+        public Collider collider;
     }
 
     public class SphereCollider : Collider

@@ -33,12 +33,52 @@ namespace UnityEngine
         public virtual int height { get; set; }
     }
 
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, ARGB32 = 5 }
+
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
+        }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+
+        // Packs the textures into this one, in rows from the tallest down, growing it by powers of
+        // two up to maximumAtlasSize; gives each texture's rect in 0..1 texture space.
+        public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize)
+        {
+            int size = 1;
+            Rect[] rects;
+            while (!TryPack(textures, padding, size, out rects) && size < maximumAtlasSize) size *= 2;
+            width = size;
+            height = size;
+            for (int i = 0; i < rects.Length; i++)
+            {
+                rects[i] = new Rect(rects[i].x / size, rects[i].y / size, rects[i].width / size, rects[i].height / size);
+            }
+            return rects;
+        }
+
+        static bool TryPack(Texture2D[] textures, int padding, int size, out Rect[] rects)
+        {
+            rects = new Rect[textures.Length];
+            var order = new List<int>();
+            for (int i = 0; i < textures.Length; i++) order.Add(i);
+            order.Sort((a, b) => textures[b].height.CompareTo(textures[a].height));
+            int x = 0, y = 0, row = 0;
+            bool fits = true;
+            foreach (int i in order)
+            {
+                int w = textures[i].width, h = textures[i].height;
+                if (x + w > size) { x = 0; y += row + padding; row = 0; }
+                if (x + w > size || y + h > size) fits = false;
+                rects[i] = new Rect(x, y, w, h);
+                x += w + padding;
+                row = Mathf.Max(row, h);
+            }
+            return fits;
         }
     }
 
@@ -71,7 +111,6 @@ namespace UnityEngine
         {
             shader = source.shader;
             name = source.name;
-            mainTexture = source.mainTexture;
             foreach (var p in source.mColors) mColors[p.Key] = p.Value;
             foreach (var p in source.mFloats) mFloats[p.Key] = p.Value;
             foreach (var p in source.mVectors) mVectors[p.Key] = p.Value;
@@ -81,7 +120,7 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
-        public Texture mainTexture { get; set; }
+        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public float GetFloat(string propertyName) { return mFloats.TryGetValue(propertyName, out float f) ? f : 0f; }
         public void SetFloat(string propertyName, float value) { mFloats[propertyName] = value; }
@@ -142,7 +181,7 @@ namespace UnityEngine
                 }
                 return mMaterial;
             }
-            set { mMaterial = value; mInstanced = true; }
+            set { mMaterial = value == null ? null : new Material(value) { name = value.name + " (Instance)" }; mInstanced = true; }
         }
     }
 
@@ -180,12 +219,32 @@ namespace UnityEngine
 
         public void RenderWithShader(Shader shader, string replacementTag) { renderCount++; }
 
+        public float farClipPlane { get; set; } = 1000f;
+
+        public Matrix4x4 projectionMatrix
+        {
+            get
+            {
+                return orthographic ? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)
+                    : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+            }
+        }
+
+        // Camera space looks down -z, as the engine's does.
+        public Matrix4x4 cameraToWorldMatrix { get { return transform.localToWorldMatrix * Matrix4x4.Scale(new Vector3(1f, 1f, -1f)); } }
+        public Matrix4x4 worldToCameraMatrix { get { return cameraToWorldMatrix.inverse; } }
+
         // A frame of this camera: its behaviours get OnPreRender and OnPostRender; nothing is drawn.
         internal void Render()
         {
             current = this;
             renderCount++;
             foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) mb.Invoke("OnPreRender", null, false);
+            foreach (Object r in FindObjectsOfType(typeof(Renderer)))
+            {
+                if (!((Renderer)r).enabled) continue;
+                foreach (MonoBehaviour mb in ((Renderer)r).GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) mb.Invoke("OnWillRenderObject", null, false);
+            }
             foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) mb.Invoke("OnPostRender", null, false);
             current = null;
         }
@@ -217,6 +276,20 @@ namespace UnityEngine
             float halfHeight = orthographic ? orthographicSize : local.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             return new Vector3((local.x / (halfHeight * aspect) + 1f) * 0.5f, (local.y / halfHeight + 1f) * 0.5f, local.z);
         }
+    }
+
+    // The scene's light probes: their positions and, for each, 27 spherical harmonics coefficients
+    // (9 for each of red, green and blue, interleaved).
+    public class LightProbes : Object
+    {
+        public Vector3[] positions = new Vector3[0];
+        public float[] coefficients = new float[0];
+        public int count { get { return positions.Length; } }
+    }
+
+    public static class LightmapSettings
+    {
+        public static LightProbes lightProbes { get; set; }
     }
 
     public class Light : Behaviour
