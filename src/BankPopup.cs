@@ -264,7 +264,7 @@ public class BankPopup : NUIPopup
             var pos = Main.Instance.Nui.uiCamera.cachedCamera.WorldToViewportPoint(_selectedPlate.transform.position);
             var diff = pos.x - 0.5f;
             var maxDistToScrollWithScreen = Mathf.Abs(diff * UIUtil.ScreenWidth());
-            float speed = Interpolators.cubicOut(Mathf.Clamp01(Mathf.Abs(diff) * 1.3f), 40, 4960, 1f);
+            float speed = Interpolators.Easing.cubicOut(Mathf.Clamp01(Mathf.Abs(diff) * 1.3f), 40, 4960, 1f);
             _dragPanel.MoveRelative(new Vector3(Mathf.Clamp(-Mathf.Sign(diff) * Mathf.Min(Time.deltaTime, 0.1f) * speed, -maxDistToScrollWithScreen, maxDistToScrollWithScreen), 0f, 0f));
             
             var constrainOffset = _dragPanel.GetComponent<UIPanel>().CalculateConstrainOffset(_dragPanel.bounds.min, _dragPanel.bounds.max);

@@ -10,6 +10,8 @@ public class GameData
 
     public MopubSuppressionData mopubSuppresionData = new MopubSuppressionData();
     public Dictionary<string, MissionData> missions = new Dictionary<string, MissionData>();
+    public Dictionary<string, WeaponData> weapons = new Dictionary<string, WeaponData>();
+    public Dictionary<string, UpgradeTreeData> upgradeTrees = new Dictionary<string, UpgradeTreeData>();
 
     public static GameData Load()
     {
@@ -30,6 +32,17 @@ public class GameData
         {
             MissionData mission = MissionData.Parse(node);
             data.missions.Add(mission.id, mission);
+        }
+        foreach (XmlNode node in root.SelectNodes("weapons/weapon"))
+        {
+            WeaponData weapon = WeaponData.Parse(node);
+            data.weapons.Add(weapon.id, weapon);
+        }
+
+        foreach (XmlNode node in root.SelectNodes("upgradeTrees/tree"))
+        {
+            UpgradeTreeData tree = UpgradeTreeData.Parse(node);
+            data.upgradeTrees.Add(tree.id, tree);
         }
         return data;
     }

@@ -7,6 +7,8 @@ using System.Xml;
 public class IAPShopItem : BaseShopItem
 {
     public string productId;
+    // The store's product of a subscription recommended in place of this pack, when there is one
+    public string subId;
     public int amount;
     public int bonusPercent;
 
@@ -24,11 +26,20 @@ public class IAPShopItem : BaseShopItem
     }
 
     /// <summary>
+    /// Ready once the store has confirmed the product, which gives it a title.
+    /// </summary>
+    public override void RefreshState()
+    {
+        IapItem item = Singleton<PluginManager>.Instance.IsInitialized ? Singleton<PluginManager>.Instance.Iap.GetItem(productId) : null;
+        readyToShow = item != null && !string.IsNullOrEmpty(item.Title);
+    }
+
+    /// <summary>
     /// fromPlayHaven marks a purchase that a PlayHaven placement started.
     /// </summary>
     public void Buy(bool fromPlayHaven)
     {
-        Singleton<PluginManager>.Instance.Iap.Purchase(productId, OnPurchased);
+        Singleton<PluginManager>.Instance.Iap.Purchase(string.IsNullOrEmpty(subId) ? productId : subId, OnPurchased);
     }
 
     private void OnPurchased(PluginIap.Result result, string productId, string transactionId, string receipt)

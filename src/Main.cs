@@ -24,6 +24,7 @@ public class Main : MonoBehaviour
 
     public string m_CountryCode;
     public bool TryShowEnergyCVA;
+    public bool IsBankPopupShown;
 
     public NUIManager Nui { get; private set; }
     public Events Events { get; private set; }

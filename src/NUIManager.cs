@@ -28,6 +28,33 @@ public class NUIManager : MonoBehaviour
 
     public HudScreen hud { get; private set; }
 
+    // The screen shown now: the last one opened
+    public NUIScreen screen { get; set; }
+
+    public void ShowNotEnoughMoney(string currency, int amount)
+    {
+        InfoPopup popup = InfoPopup.Open();
+        popup.Init(Singleton<HdLocalizationManager>.Instance.Localize("loc_not_enough_money"), Singleton<HdLocalizationManager>.Instance.LocalizeFormat("loc_not_enough_money_text", UIUtil.FormatCurrencyString(amount, currency, true)));
+        popup.AddButton(Singleton<HdLocalizationManager>.Instance.Localize("generic_ok"));
+    }
+
+    /// <summary>
+    /// Offers to make up the missing currency with hard currency; accepting runs onAccept. The popup
+    /// it was opened from stays open under it.
+    /// </summary>
+    public void ShowNotEnoughCurrencyButHC(string currency, int hardCurrency, int missing, Action onAccept, NUIPopup parent)
+    {
+        InfoPopup popup = InfoPopup.Open();
+        popup.Init(Singleton<HdLocalizationManager>.Instance.Localize("loc_not_enough_money"), Singleton<HdLocalizationManager>.Instance.LocalizeFormat("loc_buy_missing_with_hc", UIUtil.FormatCurrencyString(missing, currency, true), UIUtil.FormatHcCurrencyString(hardCurrency, true)));
+        popup.AddButton(Singleton<HdLocalizationManager>.Instance.Localize("loc_cancel"), UIMainButton.Style.Negative, null, true);
+        popup.AddButton(UIUtil.FormatHcCurrencyString(hardCurrency, true), UIMainButton.Style.Friendly, onAccept, true);
+    }
+
+    public void OpenMissionsScreenSelectLTM()
+    {
+        MissionsScreen.Open().SelectLimitedTimeMissions();
+    }
+
     public void ShowPausePopup()
     {
         PausePopup.Open();

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// A window of the UI. Open makes it from its prefab (NUI/&lt;type name&gt;, or a bare object when
 /// there is none) under the UI root and activates it; windows sort by their priority, then by the
-/// order they opened in, the later in front. Close deactivates and removes it.
+/// order they opened in, the later in front. Close deactivates it and removes it, or keeps it
+/// hidden for the next Open when the window is cached. A screen that opens becomes the UI's screen.
 /// </summary>
 public abstract class NUIWindow : MonoBehaviour
 {
@@ -23,10 +24,24 @@ public abstract class NUIWindow : MonoBehaviour
 
     public int depth { get; private set; }
 
+    private static Dictionary<System.Type, NUIWindow> sCached = new Dictionary<System.Type, NUIWindow>();
+
     public static T Open<T>() where T : NUIWindow
     {
-        GameObject prefab = Resources.Load(PrefabFolder + typeof(T).Name) as GameObject;
-        GameObject go = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(typeof(T).Name, typeof(T));
+        NUIWindow cached;
+        GameObject go;
+        if (sCached.TryGetValue(typeof(T), out cached) && cached != null)
+        {
+            sCached.Remove(typeof(T));
+            go = cached.gameObject;
+            go.SetActive(true);
+            cached._closed = false;
+        }
+        else
+        {
+            GameObject prefab = Resources.Load(PrefabFolder + typeof(T).Name) as GameObject;
+            go = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(typeof(T).Name, typeof(T));
+        }
         go.name = typeof(T).Name;
         if (Main.Exists)
         {
@@ -36,8 +51,38 @@ public abstract class NUIWindow : MonoBehaviour
         T window = go.GetComponent<T>();
         window.depth = (int)window.GetDepthOrderPriority() * 1000 + (++sOpenCount % 1000);
         go.transform.localPosition = new Vector3(0f, 0f, -window.depth);
+        if (window is NUIScreen && Main.Exists)
+        {
+            Main.Instance.Nui.screen = window as NUIScreen;
+        }
         window.OnActivate();
         return window;
+    }
+
+    public virtual bool IsCached()
+    {
+        return false;
+    }
+
+    /// <summary>
+    /// The component of the object at the path below this window.
+    /// </summary>
+    protected void GetComponent<T>(out T component, string path) where T : Component
+    {
+        component = transform.Find(path).GetComponent<T>();
+    }
+
+    /// <summary>
+    /// Makes the element prefab NUI/&lt;path&gt; under the parent and activates it.
+    /// </summary>
+    protected T AttachElement<T>(string path, Transform parent) where T : NUIElement
+    {
+        GameObject go = (GameObject)Instantiate(Resources.Load(PrefabFolder + path));
+        go.transform.parent = parent;
+        go.transform.localPosition = Vector3.zero;
+        T element = go.GetComponent<T>();
+        element.Activate();
+        return element;
     }
 
     public virtual DepthOrderPriority GetDepthOrderPriority()
@@ -66,7 +111,15 @@ public abstract class NUIWindow : MonoBehaviour
         }
         _closed = true;
         OnDeactivate();
-        Destroy(gameObject);
+        if (IsCached())
+        {
+            gameObject.SetActive(false);
+            sCached[GetType()] = this;
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
     }
 
     public void RefreshPanel()

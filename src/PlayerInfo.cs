@@ -10,9 +10,11 @@ public class PlayerInfo
 {
     public const string SaveName = "player.sav";
 
-    public PlayerStats stats = new PlayerStats();
+    public StatsSave.Controller stats = new StatsSave.Controller();
     public PlayerMissions missions = new PlayerMissions();
     public PlayerStatistics statistics = new PlayerStatistics();
+    public PlayerWeapons weapons = new PlayerWeapons();
+    public PlayerUpgrades upgrades = new PlayerUpgrades();
     public long firstLaunchTicks;
 
     [XmlIgnore]

@@ -9,6 +9,8 @@ public class StoreConfig
 {
     private Dictionary<string, List<StoreConfigGroupItem>> _groups = new Dictionary<string, List<StoreConfigGroupItem>>();
 
+    public List<BaseShopItem> AllItemsList = new List<BaseShopItem>();
+
     public void Parse(XmlNode root)
     {
         foreach (XmlNode group in root.SelectNodes("group"))
@@ -16,14 +18,24 @@ public class StoreConfig
             List<StoreConfigGroupItem> items = new List<StoreConfigGroupItem>();
             foreach (XmlNode node in group.SelectNodes("item"))
             {
-                BaseShopItem item = HdXmlUtils.GetString(node, "type") == "iap" ? new IAPShopItem() : new BaseShopItem();
+                string type = HdXmlUtils.GetString(node, "type");
+                BaseShopItem item = type == "iap" ? new IAPShopItem() : type == "weapon" ? new WeaponShopItem() : new BaseShopItem();
                 item.Parse(node);
+                AllItemsList.Add(item);
                 StoreConfigGroupItem groupItem = new StoreConfigGroupItem();
                 groupItem.item = item;
                 items.Add(groupItem);
             }
             _groups[HdXmlUtils.GetString(group, "id")] = items;
         }
+    }
+
+    /// <summary>
+    /// Null when no item has the id.
+    /// </summary>
+    public BaseShopItem FindItemById(string id)
+    {
+        return AllItemsList.Find(item => item.id == id);
     }
 
     /// <summary>

@@ -28,22 +28,17 @@ public class UIMainButton : UISimpleButton
         }
     }
 
-    /// <summary>
-    /// Fades the button's background and label in.
-    /// </summary>
-    public void PlayAppearAnimation()
+    // A currency icon and its amount
+    public void SetText(string icon, string value)
     {
-        if (background != null)
-        {
-            UIAnimationAlpha alpha = background.gameObject.AddComponent<UIAnimationAlpha>();
-            alpha.duration = 0.3f;
-            alpha.Play();
-        }
-        if (textLabel != null)
-        {
-            UIAnimationAlpha alpha = textLabel.gameObject.AddComponent<UIAnimationAlpha>();
-            alpha.duration = 0.3f;
-            alpha.Play();
-        }
+        SetText(icon + " " + value);
+    }
+
+    /// <summary>
+    /// Fades the button in after the delay.
+    /// </summary>
+    public void PlayAppearAnimation(float delay)
+    {
+        gameObject.AddComponent<UIAnimationAlpha>().Setup(0f, 1f, delay, 0.3f).Play();
     }
 }

@@ -154,4 +154,13 @@ public static class Util
         v.y = 0f;
         return v;
     }
+
+    // Puts the child under the parent with no offset, turn or scale of its own.
+    public static void SetParentAndReset(GameObject child, GameObject parent)
+    {
+        child.transform.parent = parent.transform;
+        child.transform.localPosition = Vector3.zero;
+        child.transform.localRotation = Quaternion.identity;
+        child.transform.localScale = Vector3.one;
+    }
 }

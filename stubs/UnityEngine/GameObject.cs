@@ -342,15 +342,17 @@ namespace UnityEngine
     static class ObjectCopier
     {
         // Copies the fields Unity serializes (public, or marked SerializeField), mapping references to
-        // objects inside the copied tree onto their copies.
+        // objects inside the copied tree onto their copies. The state of the engine's own and other
+        // outside components (their properties) is copied whole, as the engine does natively.
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
             {
+                bool native = t.Assembly == typeof(Object).Assembly || t.Assembly.GetName().Name == "ThirdParty";
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
-                    if (!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0) continue;
+                    if (!native && !f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0) continue;
                     f.SetValue(dst, Map(f.GetValue(src), map));
                 }
             }

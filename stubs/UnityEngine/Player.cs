@@ -42,6 +42,7 @@ namespace UnityEngine
                 }
             }
             Call("Update");
+            foreach (Object animation in Object.FindObjectsOfType(typeof(Animation))) ((Animation)animation).Tick(Time.deltaTime);
             RunCoroutines(false);
             Call("LateUpdate");
             foreach (Object camera in Object.FindObjectsOfType(typeof(Camera))) ((Camera)camera).Render();

@@ -11,7 +11,7 @@
 // An asset file ("*.asset") whose first line is such a component line is a ScriptableObject of that
 // type with those values.
 // A value is a number, bool, enum name, comma separated vector or colour, quoted text, a shader's
-// name, a texture's name (a blank placeholder), or @Path/To/Child for a reference to that object (or
+// name, a material's shader name, a texture's name (a blank placeholder), or @Path/To/Child for a reference to that object (or
 // its component of the field's type); @. is the prefab's root.
 using System;
 using System.Collections.Generic;
@@ -134,6 +134,7 @@ namespace UnityEngine
             if (type == typeof(string)) return value;
             if (type == typeof(bool)) return bool.Parse(value);
             if (type == typeof(Shader)) return Shader.Find(value);
+            if (type == typeof(Material)) return new Material(Shader.Find(value)) { name = value };
             if (typeof(Texture).IsAssignableFrom(type)) return new Texture2D(1, 1) { name = value };
             if (type == typeof(LayerMask)) return (LayerMask)int.Parse(value, CultureInfo.InvariantCulture);
             if (type == typeof(int)) return int.Parse(value, CultureInfo.InvariantCulture);

@@ -54,6 +54,11 @@ namespace UnityEngine
                     if (asset == null) goto default;
                     asset.name = name;
                     return asset;
+                case ".png":
+                case ".jpg":
+                    // Art is a blank placeholder; a PNG's header gives its size.
+                    bool png = bytes.Length >= 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G';
+                    return new Texture2D(png ? ReadBigEndian(bytes, 16) : 1, png ? ReadBigEndian(bytes, 20) : 1) { name = name };
                 case ".wav":
                 case ".ogg":
                 case ".mp3":
@@ -75,6 +80,8 @@ namespace UnityEngine
             }
             return null;
         }
+
+        static int ReadBigEndian(byte[] b, int at) { return (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3]; }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }

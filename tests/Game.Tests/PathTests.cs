@@ -15,6 +15,7 @@ public class PathTests : EngineTest
             point.AddComponent<HdPathPoint>().SetControlPointsMagnitudeAndDirection(1f, Vector3.right);
         }
         path.Init();
+        Player.Frame();
         return path;
     }
 

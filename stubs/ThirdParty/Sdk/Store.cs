@@ -1,6 +1,7 @@
 // Stand-in for the store SDK (in-app purchases). Nothing is sold here: every product asked for is
 // validated with its id as its title and no price, and a purchase ends failed, unpaid, unless a test's
-// own call sets TestCompletesPurchases, when it completes with a made-up transaction and receipt.
+// own call sets TestCompletesPurchases, when it completes with a made-up transaction and receipt. The
+// wallet recommends no subscription unless a test's own call sets some.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -98,9 +99,23 @@ namespace Zenmetor.Plugins.AInAppPurchase
         GoogleSubscriptionRecommendation,
     }
 
+    public class GWSubscriptionRecommendation_Unity
+    {
+        public string m_storeSkuCode;
+        public string m_displayUrl;
+    }
+
+    public static class GWalletHelper
+    {
+        public static GWSubscriptionRecommendation_Unity[] subscription_recommendations = new GWSubscriptionRecommendation_Unity[0];
+
+        public static bool IsSubscriptionRecommendationAvailable() { return subscription_recommendations.Length > 0; }
+    }
+
     public static class Marketplace
     {
-        public static bool IsSupported(StoreCapability capability) { return false; }
+        // This store offers subscription recommendations; the wallet says whether there are any.
+        public static bool IsSupported(StoreCapability capability) { return true; }
 
         public static void LaunchGetMoreGames() { Debug.Log("[Store] Launch get more games."); }
     }
