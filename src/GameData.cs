@@ -12,6 +12,7 @@ public class GameData
     public Dictionary<string, MissionData> missions = new Dictionary<string, MissionData>();
     public Dictionary<string, WeaponData> weapons = new Dictionary<string, WeaponData>();
     public Dictionary<string, UpgradeTreeData> upgradeTrees = new Dictionary<string, UpgradeTreeData>();
+    public Dictionary<string, EnemyData> enemies = new Dictionary<string, EnemyData>();
 
     public static GameData Load()
     {
@@ -37,6 +38,11 @@ public class GameData
         {
             WeaponData weapon = WeaponData.Parse(node);
             data.weapons.Add(weapon.id, weapon);
+        }
+        foreach (XmlNode node in root.SelectNodes("enemies/enemy"))
+        {
+            EnemyData enemy = EnemyData.Parse(node);
+            data.enemies.Add(enemy.id, enemy);
         }
 
         foreach (XmlNode node in root.SelectNodes("upgradeTrees/tree"))

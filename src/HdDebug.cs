@@ -28,3 +28,6 @@ public static class HdDebug
         Debug.LogError(message);
     }
 }
+
+// The game's logging namespace, which the pool scripts import; the asserts they call are HdDebug's.
+namespace Fenlerel.System.Debug { }

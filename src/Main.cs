@@ -35,6 +35,7 @@ public class Main : MonoBehaviour
     public GameOptions RobocopSettings { get; private set; }
     public ShopData ShopData { get; private set; }
     public QualitySetter QualitySetter { get; private set; }
+    public Visual Visual { get; private set; }
 
     public SceneData CurrentSceneData
     {
@@ -53,6 +54,7 @@ public class Main : MonoBehaviour
         PlayerInfo = PlayerInfo.Load();
         RobocopSettings = new GameOptions();
         QualitySetter = new QualitySetter();
+        Visual = new Visual();
         Nui = NUIManager.Create(transform);
         AppGame = new AppGame();
         AppGame.Init(Events);

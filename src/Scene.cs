@@ -18,6 +18,7 @@ public class Scene : MonoBehaviour
     public UnityEngine.Camera mainCamera;
     public Character player;
     public GamePostEffects postEffects;
+    public Material[] characterMaterials = new Material[0];
 
     public static GamePostEffects PostEffects
     {
@@ -37,6 +38,21 @@ public class Scene : MonoBehaviour
     public static Character Player
     {
         get { return inst.player; }
+    }
+
+    /// <summary>
+    /// The scene's character material of that name, or null when it has none.
+    /// </summary>
+    public Material TryGetCharacterMaterial(string name)
+    {
+        foreach (Material material in characterMaterials)
+        {
+            if (material.name == name)
+            {
+                return material;
+            }
+        }
+        return null;
     }
 
     public static bool Exists()

@@ -18,6 +18,12 @@ namespace UnityEngine
         }
     }
 
+    // A body keeps its flag; nothing is simulated.
+    public class Rigidbody : Component
+    {
+        public bool isKinematic { get; set; }
+    }
+
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; }

@@ -16,7 +16,14 @@ namespace UnityEngine
         public static void SetGlobalTexture(string propertyName, Texture tex) { sGlobals[propertyName] = tex; }
         public static void SetGlobalVector(string propertyName, Vector4 vec) { sGlobals[propertyName] = vec; }
 
-        public static Shader Find(string name) { return new Shader { name = name }; }
+        static readonly Dictionary<string, Shader> sShaders = new Dictionary<string, Shader>();
+
+        // One shader object per name, as the player's built-in shaders are.
+        public static Shader Find(string name)
+        {
+            if (!sShaders.TryGetValue(name, out Shader shader)) sShaders[name] = shader = new Shader { name = name };
+            return shader;
+        }
 
         public static void WarmupAllShaders() { }
 

@@ -20,6 +20,7 @@ public abstract class EngineTest : IDisposable
         ClearStatic(typeof(Singleton<PackageDataManager>), "sInstance");
         ClearStatic(typeof(Singleton<AssetLoader>), "sInstance");
         ClearStatic(typeof(Singleton<PluginManager>), "sInstance");
+        ClearStatic(typeof(Singleton<HdPlatform>), "sInstance");
         ClearStatic(typeof(Zenmetor.SoundManager.Internals.UpdatePump), "_instance");
         ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_instance");
         ClearStatic(typeof(Zenmetor.SoundManager.SoundManager), "_configBundle");
