@@ -3,7 +3,7 @@ using System.Xml;
 /// <summary>
 /// An item of the store, shown once it is ready (a product the store has confirmed).
 /// </summary>
-public class BaseShopItem
+public class BaseShopItem : StoreConfigItem
 {
     public string id;
     public string imageTexturePath;

@@ -66,7 +66,7 @@ public static class HdGameObjectUtils
     /// Depth-first and includes parent itself; returns the first match in hierarchy order, so
     /// duplicate names resolve to the earliest. Parent must not be null.
     /// </summary>
-    public static GameObject FindChildRecursively(GameObject parent, string name)
+    public static GameObject FindChildRecursively(this GameObject parent, string name)
     {
         if (parent.gameObject.name == name)
         {

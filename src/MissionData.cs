@@ -2,7 +2,7 @@ using System.Xml;
 
 /// <summary>
 /// A mission as the game data describes it:
-/// &lt;mission id="m01" scene="Mission01" energy="2" class="story" type="mission" preBookend="intro_a,intro_b" root="Mission01Root"/&gt;
+/// &lt;mission id="m01" scene="Mission01" energy="2" class="Story" type="mission" preBookend="intro_a,intro_b" root="Mission01Root"/&gt;
 /// </summary>
 public class MissionData
 {
@@ -34,6 +34,18 @@ public class MissionData
 
     public bool IsStory()
     {
-        return missionClass == "story";
+        return missionClass == "Story";
+    }
+
+    /// <summary>
+    /// Marks the mission completed in the player's progress, once, and saves it.
+    /// </summary>
+    public void Complete()
+    {
+        if (!Main.Instance.PlayerInfo.missions.completed.Contains(id))
+        {
+            Main.Instance.PlayerInfo.missions.completed.Add(id);
+        }
+        Main.Instance.PlayerInfo.Save();
     }
 }

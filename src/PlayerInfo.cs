@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -15,6 +16,7 @@ public class PlayerInfo
     public PlayerStatistics statistics = new PlayerStatistics();
     public PlayerWeapons weapons = new PlayerWeapons();
     public PlayerUpgrades upgrades = new PlayerUpgrades();
+    public List<string> costumes = new List<string>();
     public long firstLaunchTicks;
 
     [XmlIgnore]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -19,6 +20,26 @@ public class Scene : MonoBehaviour
     public Character player;
     public GamePostEffects postEffects;
     public Material[] characterMaterials = new Material[0];
+    public Hive hive;
+
+    private List<Character> _charsAll = new List<Character>();
+    private List<Character> _enemies = new List<Character>();
+
+    // The active characters of the scene, and the enemies among them.
+    public static List<Character> CharsAll
+    {
+        get { return inst._charsAll; }
+    }
+
+    public static List<Character> Enemies
+    {
+        get { return inst._enemies; }
+    }
+
+    public static Hive Hive
+    {
+        get { return inst.hive; }
+    }
 
     public static GamePostEffects PostEffects
     {

@@ -19,7 +19,7 @@ public class StoreConfig
             foreach (XmlNode node in group.SelectNodes("item"))
             {
                 string type = HdXmlUtils.GetString(node, "type");
-                BaseShopItem item = type == "iap" ? new IAPShopItem() : type == "weapon" ? new WeaponShopItem() : new BaseShopItem();
+                BaseShopItem item = type == "iap" ? new IAPShopItem() : type == "weapon" ? new WeaponShopItem() : type == "costume" ? new CostumeShopItem() : new BaseShopItem();
                 item.Parse(node);
                 AllItemsList.Add(item);
                 StoreConfigGroupItem groupItem = new StoreConfigGroupItem();

@@ -54,14 +54,15 @@ public class UpgradeScreen : NUIScreen
     }
 
     /// <summary>
-    /// A line joins each completed node of the tree to the next one.
+    /// A line joins each node of the tree completed for the tree's weapon to the next one.
     /// </summary>
     public void DrawConnectedLines(string treeId)
     {
         List<UpgradeTreeData.NodeData> nodes = Main.Instance.Data.upgradeTrees[treeId].nodes;
+        string entity = Main.Instance.ShopData.GetWeaponShopItemByWeapon(treeId).GetUpgradeTreeEntity();
         for (int i = 0; i + 1 < nodes.Count; ++i)
         {
-            if (nodes[i].IsCompleted())
+            if (nodes[i].IsCompleted(entity))
             {
                 connectors.Add(nodes[i].nodeId + "-" + nodes[i + 1].nodeId);
             }

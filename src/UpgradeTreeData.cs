@@ -13,14 +13,21 @@ public class UpgradeTreeData
         public string treeId;
         public string nodeId;
 
-        public bool IsCompleted()
+        public bool IsCompleted(string entity)
         {
-            return Main.Instance.PlayerInfo.upgrades.IsCompleted(treeId, nodeId);
+            return Main.Instance.PlayerInfo.upgrades.GetUpgrade(entity, this) != null;
         }
 
-        public void CompleteUpgrade()
+        /// <summary>
+        /// Completes the node for the entity, saving the player's progress when asked.
+        /// </summary>
+        public void CompleteUpgrade(string entity, bool save)
         {
-            Main.Instance.PlayerInfo.upgrades.Complete(treeId, nodeId);
+            Main.Instance.PlayerInfo.upgrades.Complete(entity, this);
+            if (save)
+            {
+                Main.Instance.PlayerInfo.Save();
+            }
         }
     }
 
@@ -36,12 +43,17 @@ public class UpgradeTreeData
         /// </summary>
         public void RunUpgrade(string weaponEntity)
         {
-            CompleteUpgrade();
+            CompleteUpgrade(weaponEntity, true);
         }
     }
 
     public string id;
     public List<NodeData> nodes = new List<NodeData>();
+
+    public List<NodeData> GetAllNodes()
+    {
+        return nodes;
+    }
 
     public static UpgradeTreeData Parse(XmlNode node)
     {

@@ -50,7 +50,7 @@ public static class Util
         transform.localPosition = position;
     }
 
-    public static T GetOrAddComponent<T>(GameObject gameObject) where T : Component
+    public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
     {
         T component = gameObject.GetComponent<T>();
         return component != null ? component : gameObject.AddComponent<T>();
@@ -147,6 +147,51 @@ public static class Util
     public static Vector3 RandomVector(Vector3 amplitude)
     {
         return new Vector3(Random.Range(-amplitude.x, amplitude.x), Random.Range(-amplitude.y, amplitude.y), Random.Range(-amplitude.z, amplitude.z));
+    }
+
+    /// <summary>
+    /// Destroys the object's component of that type, if it has one; now when immediate, else at
+    /// the end of the frame.
+    /// </summary>
+    public static void SafeDestroyComponent<T>(this GameObject gameObject, bool immediate) where T : Component
+    {
+        T component = gameObject.GetComponent<T>();
+        if (component == null)
+        {
+            return;
+        }
+        if (immediate)
+        {
+            Object.DestroyImmediate(component);
+        }
+        else
+        {
+            Object.Destroy(component);
+        }
+    }
+
+    public static void Invert(ref bool value)
+    {
+        value = !value;
+    }
+
+    public static float Range(float min, float max)
+    {
+        return Random.Range(min, max);
+    }
+
+    public static Vector2 RandomInCircle()
+    {
+        return Random.insideUnitCircle;
+    }
+
+    /// <summary>
+    /// The object at the path ("/Name" for one at the root), made there when there is none.
+    /// </summary>
+    public static GameObject FindOrCreate(string path)
+    {
+        GameObject found = GameObject.Find(path);
+        return found != null ? found : new GameObject(path.TrimStart('/'));
     }
 
     public static Vector3 ZeroY(Vector3 v)

@@ -4,10 +4,9 @@ using System.Xml;
 /// A weapon of the store, with its upgrade tree and tier:
 /// &lt;item type="weapon" id="rifle_mk1" weapon="rifle_mk1" tree="rifle" tier="1" attackPower="20" image="Images/Weapons/rifle"/&gt;
 /// </summary>
-public class WeaponShopItem : BaseShopItem
+public class WeaponShopItem : CommonShopItem
 {
     public string weaponId;
-    public string upgradeTreeId;
     public int tier;
     public int attackPower;
 
@@ -18,6 +17,16 @@ public class WeaponShopItem : BaseShopItem
         upgradeTreeId = HdXmlUtils.GetString(node, "tree");
         tier = HdXmlUtils.GetInt(node, "tier", 0);
         attackPower = HdXmlUtils.GetInt(node, "attackPower", 0);
+    }
+
+    public override bool CanBeBought()
+    {
+        return !Main.Instance.PlayerInfo.weapons.inventory.Contains(weaponId);
+    }
+
+    protected override void GiveToPlayer()
+    {
+        Main.Instance.PlayerInfo.weapons.AddWeaponToInventory(weaponId);
     }
 
     public WeaponData GetWeaponData()

@@ -248,7 +248,17 @@ namespace UnityEngine
             foreach (GameObject go in Player.AllGameObjects())
             {
                 if (!go.activeInHierarchy) continue;
-                if (name.Contains("/"))
+                // A leading '/' names an object at the root.
+                if (name.StartsWith("/"))
+                {
+                    if (go.transform.parent == null && (go.name == name.Substring(1) || name.StartsWith("/" + go.name + "/")))
+                    {
+                        if (go.name == name.Substring(1)) return go;
+                        Transform t = go.transform.Find(name.Substring(go.name.Length + 2));
+                        if (t != null) return t.gameObject;
+                    }
+                }
+                else if (name.Contains("/"))
                 {
                     if (go.transform.parent == null)
                     {

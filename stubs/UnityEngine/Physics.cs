@@ -18,10 +18,11 @@ namespace UnityEngine
         }
     }
 
-    // A body keeps its flag; nothing is simulated.
+    // A body keeps its flag and velocity; nothing is simulated.
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
+        public Vector3 velocity { get; set; }
     }
 
     public class BoxCollider : Collider

@@ -110,7 +110,7 @@ public class ShopTests : EngineTest
         UICamera.Notify(popup.hcButton.gameObject, "OnClick", null);
         Player.Frame();
         Assert.Equal(10, mMain.PlayerInfo.stats.hardCurrency);
-        Assert.True(mMain.Data.upgradeTrees["rifle"].nodes[1].IsCompleted());
+        Assert.True(mMain.Data.upgradeTrees["rifle"].nodes[1].IsCompleted("rifle_mk1"));
         Assert.Equal(new List<string> { "rifle_mk2" }, PlayerInfo.Load().weapons.inventory);
         Assert.Equal("rifle_mk2", screen.weaponModelId);
         Assert.Equal(new List<string> { "2-3" }, screen.connectors);
@@ -137,7 +137,7 @@ public class ShopTests : EngineTest
         UICamera.Notify(buttons[1].gameObject, "OnClick", null);
         Assert.Equal(0, mMain.PlayerInfo.stats.rp);
         Assert.Equal(6, mMain.PlayerInfo.stats.hardCurrency);
-        Assert.True(mMain.Data.upgradeTrees["rifle"].nodes[1].IsCompleted());
+        Assert.True(mMain.Data.upgradeTrees["rifle"].nodes[1].IsCompleted("rifle_mk1"));
     }
 
     [Fact]
