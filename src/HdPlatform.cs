@@ -15,7 +15,7 @@ public class HdPlatform : Singleton<HdPlatform>
 
     public HdPlatform()
     {
-        if (!EnumUtils.stringToEnum(Main.Instance.Settings.GetString("device_generation") ?? "High", out generation))
+        if (!EnumUtils.stringToEnum(Main.Instance.Settings.GetString("device_generation"), out generation))
         {
             generation = Generation.High;
         }

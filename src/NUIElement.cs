@@ -8,14 +8,7 @@ public class NUIElement : MonoBehaviour
 {
     public static T Create<T>() where T : NUIElement
     {
-        GameObject prefab = Resources.Load(NUIWindow.PrefabFolder + typeof(T).Name) as GameObject;
-        GameObject go = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(typeof(T).Name, typeof(T));
-        go.name = typeof(T).Name;
-        if (Main.Exists)
-        {
-            go.transform.parent = Main.Instance.Nui.transform;
-        }
-        T element = go.GetComponent<T>();
+        T element = NUIWindow.CreateUnderUi(typeof(T)).GetComponent<T>();
         element.Activate();
         return element;
     }

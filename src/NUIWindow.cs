@@ -39,13 +39,7 @@ public abstract class NUIWindow : MonoBehaviour
         }
         else
         {
-            GameObject prefab = Resources.Load(PrefabFolder + typeof(T).Name) as GameObject;
-            go = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(typeof(T).Name, typeof(T));
-        }
-        go.name = typeof(T).Name;
-        if (Main.Exists)
-        {
-            go.transform.parent = Main.Instance.Nui.transform;
+            go = CreateUnderUi(typeof(T));
         }
 
         T window = go.GetComponent<T>();
@@ -57,6 +51,22 @@ public abstract class NUIWindow : MonoBehaviour
         }
         window.OnActivate();
         return window;
+    }
+
+    /// <summary>
+    /// Makes the UI piece of that type from its prefab (NUI/&lt;type name&gt;, or a bare object when
+    /// there is none), named after the type, under the UI root.
+    /// </summary>
+    internal static GameObject CreateUnderUi(System.Type type)
+    {
+        GameObject prefab = Resources.Load(PrefabFolder + type.Name) as GameObject;
+        GameObject go = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(type.Name, type);
+        go.name = type.Name;
+        if (Main.Exists)
+        {
+            go.transform.parent = Main.Instance.Nui.transform;
+        }
+        return go;
     }
 
     public virtual bool IsCached()

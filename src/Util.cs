@@ -63,10 +63,10 @@ public static class Util
     {
         foreach (Transform child in parent.transform)
         {
-            Transform found = child.name == name ? child : FindChildInHierarchy(child, name);
+            GameObject found = child.gameObject.FindChildRecursively(name);
             if (found != null)
             {
-                return found;
+                return found.transform;
             }
         }
         return null;
