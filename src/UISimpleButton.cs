@@ -65,11 +65,16 @@ using UnityEngine;
 
             if (textLabel == null)
                 textLabel = Util.FindComponent<UILabel>(cachedTransform, "Label", true);
+
+            if (background != null)
+                _backgroundAlpha = background.alpha;
+
+            if (textLabel != null)
+                _textAlpha = textLabel.alpha;
         }
 
         /// <summary>
-        /// The alpha saved on disabling is the base for restoring, so enabling without a prior
-        /// disable multiplies by the initial zero and hides the widgets.
+        /// The alpha saved in Awake, and again on each disabling, is the base for restoring.
         /// </summary>
         protected override void OnDisabled(bool disabled)
         {

@@ -66,6 +66,7 @@ public class UiTests : EngineTest
         UISprite glow = Child<UISprite>(go, "Glow", Vector3.one);
         glow.alpha = 0.8f;
         UISprite dim = Child<UISprite>(go, "Dim", Vector3.one);
+        UILabel label = Child<UILabel>(go, "Label", Vector3.one);
         GameObject scale = new GameObject("Scale");
         go.SetActive(false);
         UIT5Button button = go.AddComponent<UIT5Button>();
@@ -87,6 +88,11 @@ public class UiTests : EngineTest
         Assert.Equal(0f, glow.alpha, 3);
         Assert.Equal(1f, dim.alpha, 3);
         Assert.Equal(1f, scale.transform.localScale.x, 3);
+        Assert.Equal(1f, label.alpha, 3);
+        button.isDisabled = true;
+        Assert.Equal(0.33f, label.alpha, 3);
+        button.isDisabled = false;
+        Assert.Equal(1f, label.alpha, 3);
 
         button.EnableGlow(true);
         Player.Run(3);
