@@ -61,6 +61,7 @@ public class BlastWavePostEffect : PostEffect
 			return;
 
         RenderTexture.ReleaseTemporary(_displacementRT);
+		_displacementRT = null;
 	}
 	
 	private void ClearRT() 

@@ -97,13 +97,14 @@ public class MotionBlurPostEffect : PostEffect
     }
 
     /// <summary>
-    /// Renders the velocity of every registered object on the settings' layers.
+    /// Renders the velocity of every registered object on the settings' layers: each is drawn with
+    /// its capture material into the velocity texture.
     /// </summary>
     public override void DoPass(PostEffectSettings settings, RenderTextureWrapper source, RenderTextureWrapper sourceDepth, int passIndex)
     {
         MotionBlurPostEffectSettings motionBlurSettings = settings as MotionBlurPostEffectSettings;
-        Matrix4x4 v = _camera.transform.worldToLocalMatrix;
-        Matrix4x4 vp = GL.GetGPUProjectionMatrix(Matrix4x4.identity, true) * v;
+        Matrix4x4 v = _camera.worldToCameraMatrix;
+        Matrix4x4 vp = GL.GetGPUProjectionMatrix(_camera.projectionMatrix, true) * v;
         if (_firstFrame)
         {
             _prevV = v;
@@ -118,6 +119,8 @@ public class MotionBlurPostEffect : PostEffect
             if ((motionBlurSettings.cullingMask.value & (1 << helper.gameObject.layer)) != 0)
             {
                 helper.PreMotionRender(ref _prevV, ref _prevVP);
+                Renderer velocityRenderer = helper.velocityRenderer;
+                RenderTextureManager.DrawMeshNow(null, _velocityTexture, velocityRenderer.GetComponent<MeshFilter>().sharedMesh, velocityRenderer.sharedMaterial, 0, velocityRenderer.transform.localToWorldMatrix);
                 helper.PostMotionRender();
             }
         }

@@ -27,6 +27,14 @@ public class MotionBlurPostEffectCaptureVelocityHelper : MonoBehaviour
     private Vector3 [] _prevVertices;
     private Vector4 [] _prevVerticesAsTangets;
 
+    /// <summary>
+    /// The renderer that carries the capture material between PreMotionRender and PostMotionRender.
+    /// </summary>
+    public Renderer velocityRenderer
+    {
+        get { return _skinning ? _frozenRenderer : _renderer; }
+    }
+
     void Awake ()
     {
         _transform = transform;

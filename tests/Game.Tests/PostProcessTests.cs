@@ -112,6 +112,7 @@ public class PostProcessTests : EngineTest
         configuration.GetComponent<ChromaticAberrationPostEffectSettings>().aberration = 0.3f;
         Renderer moving = new GameObject("Moving").AddComponent<MeshRenderer>();
         moving.transform.position = new Vector3(1, 2, 3);
+        moving.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh();
         var helper = moving.gameObject.AddComponent<MotionBlurPostEffectCaptureVelocityHelper>();
         Assert.Equal(1, MotionBlurPostEffect.RegisteredObjectCount);
 
@@ -143,14 +144,25 @@ public class PostProcessTests : EngineTest
         Material capture = Field<Material>(helper, "_velocityCaptureMaterial");
         Assert.Equal("Helios/Post Effect/Motion Blur (Dummy)", capture.shader.name);
         Assert.Equal(1f, capture.GetMatrix("_PREV_MV").m03);
+        Assert.Equal(-3f, capture.GetMatrix("_PREV_MV").m23, 5);
+        Camera camera = manager.GetComponent<Camera>();
+        Matrix4x4 mvp = camera.projectionMatrix * camera.worldToCameraMatrix * moving.transform.localToWorldMatrix;
+        Assert.Equal(mvp.GetColumn(3), capture.GetMatrix("_PREV_MVP").GetColumn(3));
+        int drawn = capture.passCount;
+        Player.Frame();
+        Assert.Equal(drawn + 1, capture.passCount);
         Assert.Null(moving.sharedMaterial);
 
         configuration.GetComponent<BlastWavePostEffectSettings>().RenderTextureScale = 0.25f;
         Player.Frame();
         Assert.Equal(Mathf.FloorToInt(Screen.width * 0.25f), compose.GetTexture("_DisplacementTex").width);
+        Texture displacement = compose.GetTexture("_DisplacementTex");
+        int temporaries = RenderTexture.temporaryCount;
         configuration.GetComponent<BloomPostEffectSettings>().blurQuality = BloomPostEffectSettings.BlurQuality.Low;
         Player.Frame();
         Assert.Equal(3, bloom.GetPassCount());
+        Assert.NotSame(displacement, compose.GetTexture("_DisplacementTex"));
+        Assert.Equal(temporaries, RenderTexture.temporaryCount);
 
         Object.Destroy(helper);
         Player.Frame();
