@@ -110,7 +110,9 @@ public class AssetLoader : Singleton<AssetLoader>
 			string url = string.Format("{0}/{1}/{2}", HdConfigData.ContentServerUrl, HdBundleConfigData.ServerBundleFolder, bundlePath);
 			using (HttpClient client = new HttpClient())
 			{
-				bundle = AssetBundle.CreateFromMemoryImmediate(client.GetByteArrayAsync(url).Result);
+				// A failed download is a bundle that cannot be loaded.
+				try { bundle = AssetBundle.CreateFromMemoryImmediate(client.GetByteArrayAsync(url).Result); }
+				catch (AggregateException) { bundle = null; }
 			}
 		}
 		else

@@ -132,6 +132,7 @@ public class BundleTests : EngineTest
         {
             string path = request.Url.AbsolutePath.Substring("/bundles/".Length);
             requests.Add(path);
+            if (path == "config.bundle") return null;
             var zip = new MemoryStream();
             ZipFile.CreateFromDirectory(Path.Combine(HdBundleConfigData.LocalBundleFolder, path), zip);
             return zip.ToArray();
@@ -148,6 +149,14 @@ public class BundleTests : EngineTest
                 Assert.True(manager.LoadFromServer);
                 Assert.Equal(new[] { "Texts/Welcome.txt=Welcome, soldier." }, mLoaded);
                 Assert.Equal(new[] { "local/bundlemaps.bundle", "common.bundle" }, requests);
+
+                manager.LoadAssetAsync("Config/Plugins.xml", OnAsset, null, BundleJob.AssetType.Misc);
+                manager.LoadTextAsync("Texts/Welcome.txt", OnAsset, BundleJob.AssetType.Misc);
+                Player.Run(3);
+                Assert.Contains("Cannot load bundle config from config.bundle", Log);
+                Assert.Equal("Config/Plugins.xml=null", mLoaded[1]);
+                Assert.Equal(3, mLoaded.Count);
+                Assert.False(manager.IsBusy());
             }
             finally
             {

@@ -4,7 +4,7 @@ using System.Threading;
 
 /// <summary>
 /// A small HTTP server on 127.0.0.1 that a test starts to stand in for one of the game's servers:
-/// each request is answered with the bytes its handler gives.
+/// each request is answered with the bytes its handler gives, or Not Found when it gives none.
 /// </summary>
 public sealed class LocalServer : IDisposable
 {
@@ -26,7 +26,8 @@ public sealed class LocalServer : IDisposable
                 HttpListenerContext context;
                 try { context = mListener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
                 byte[] body = handler(context.Request);
-                context.Response.OutputStream.Write(body, 0, body.Length);
+                if (body == null) context.Response.StatusCode = 404;
+                else context.Response.OutputStream.Write(body, 0, body.Length);
                 context.Response.Close();
             }
         }) { IsBackground = true }.Start();
