@@ -12,8 +12,9 @@ public class Character : MonoBehaviour
     public bool godMode;
     public bool isEnemy;
     public Inventory inventory;
-    // Set by the hive for an enemy it spawned from a pool.
+    // Set by the hive for an enemy it spawned from a pool: its pool entry and the data it came from.
     public LODObject poolObject;
+    public EnemyData enemyData;
 
     private Vector3 _destination;
     private float _speed;

@@ -38,6 +38,7 @@ public class Hive : MonoBehaviour
         instance.transform.parent = parent.transform;
         Character character = instance.GetComponent<Character>();
         character.poolObject = lodObject;
+        character.enemyData = data;
         instance.SetActive(true);
         return character;
     }
@@ -56,7 +57,7 @@ public class Hive : MonoBehaviour
             pool = new BreakableObjectPool(maxBreakablesPerLimb, root);
             _breakables.Add(key, pool);
         }
-        return pool.Instantiate(null, limb.transform.position, limb.transform.rotation);
+        return pool.Instantiate(character.enemyData, limb.transform.position, limb.transform.rotation);
     }
 
     private void OnDestroy()

@@ -91,6 +91,12 @@ public class PoolTests : EngineTest
         pool.Reset();
         Player.Frame();
         Assert.True(first == null && second == null);
+
+        Scene.inst.hive = Add<Hive>("Hive");
+        Scene.Hive.maxBreakablesPerLimb = 1;
+        Character[] soldiers = { Scene.Hive.Spawn("soldier", Util.FindOrCreate("/Wave"), null, null), Scene.Hive.Spawn("soldier", Util.FindOrCreate("/Wave"), null, null) };
+        Cheat.BreakLimb();
+        Assert.All(soldiers, s => Assert.False(s.transform.Find("endo_legs").gameObject.activeSelf));
     }
 
     [Fact]
