@@ -246,6 +246,10 @@ public class AppGame
     public void GoToHome(bool withFade)
     {
 		isGameScene = false;
+		if (Main.Instance.Nui.hud != null)
+		{
+			Main.Instance.Nui.hud.Close();
+		}
 		Main.Instance.PlayerInfo.Save();
 		Main.Instance.LoadScene(Bootup_Root.StartScene);
     }

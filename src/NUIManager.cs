@@ -70,8 +70,15 @@ public class NUIManager : MonoBehaviour
         EventScreen.Open(mission);
     }
 
+    /// <summary>
+    /// Opens the HUD of a new level in place of the last one's.
+    /// </summary>
     public void OpenHudScreen()
     {
+        if (hud != null)
+        {
+            hud.Close();
+        }
         hud = HudScreen.Open();
     }
 

@@ -362,6 +362,7 @@ public class App : MonoBehaviour
 
         if (Main.Exists && soundEffect != null)
         {
+            SoundManager.Instance.VolumeMusic = 0f;
             soundEffect.Play();
         }
 
@@ -382,6 +383,11 @@ public class App : MonoBehaviour
             float fadeFactor = Mathf.Clamp01((TimeControl.realTime - timeBegin) / stingerData.musicFadeInDuration);
             SoundManager.Instance.VolumeMusic = Main.Instance.RobocopSettings.MusicVolume * fadeFactor;
             yield return delayToFinish;
+        }
+
+        if (Main.Exists)
+        {
+            SoundManager.Instance.VolumeMusic = Main.Instance.RobocopSettings.MusicVolume;
         }
 
         yield break;

@@ -82,8 +82,9 @@ public class StartTests : EngineTest
         Assert.InRange(SoundManager.Instance.VolumeMusic, 0.3f, 0.7f);
         Player.Run(10);
         Assert.True(sounds.Find("stinger_mission_complete").GetComponent<AudioSource>().isPlaying);
+        Assert.Equal(0f, SoundManager.Instance.VolumeMusic);
         Player.Run(40);
-        Assert.InRange(SoundManager.Instance.VolumeMusic, 0.9f, 1f);
+        Assert.Equal(main.RobocopSettings.MusicVolume, SoundManager.Instance.VolumeMusic);
 
         app.StopMusic();
         Player.Frame();
@@ -182,6 +183,13 @@ public class StartTests : EngineTest
         main.AppGame.GoToHome();
         Assert.Equal("Home", Application.loadedLevelName);
         Assert.False(main.AppGame.isGameScene);
+        Player.Frame();
+        Assert.True(main.Nui.hud == null && main.Nui.screen == null);
+        main.AppGame.GoToGameLevel(mission);
+        main.AppGame.GoToGameLevel(mission);
+        Player.Frame();
+        Assert.Single(Object.FindObjectsOfType<HudScreen>());
+        main.AppGame.GoToHome();
 
         main.AppGame.TryGoToGameLevel(main.Data.missions["e01"], Mission.Difficulty.Normal);
         Assert.Equal(main.Data.missions["e01"], Object.FindObjectOfType<EventScreen>().mission);
