@@ -246,10 +246,7 @@ public class AppGame
     public void GoToHome(bool withFade)
     {
 		isGameScene = false;
-		if (Main.Instance.Nui.hud != null)
-		{
-			Main.Instance.Nui.hud.Close();
-		}
+		Main.Instance.Nui.CloseHudScreen();
 		Main.Instance.PlayerInfo.Save();
 		Main.Instance.LoadScene(Bootup_Root.StartScene);
     }

@@ -75,11 +75,16 @@ public class NUIManager : MonoBehaviour
     /// </summary>
     public void OpenHudScreen()
     {
+        CloseHudScreen();
+        hud = HudScreen.Open();
+    }
+
+    public void CloseHudScreen()
+    {
         if (hud != null)
         {
             hud.Close();
         }
-        hud = HudScreen.Open();
     }
 
     public static NUIManager Create(Transform parent)
