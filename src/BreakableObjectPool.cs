@@ -62,8 +62,8 @@ public class BreakableObjectPool
         }
 
         // With every part in use, the list is sorted by elapsed time ascending and the last one,
-        // the longest-running, is taken over while still active. Each part needs a
-        // BreakableObjectTime in its children.
+        // the longest-running, is taken over while still active and moved as an idle part is.
+        // Each part needs a BreakableObjectTime in its children.
         mInstances.Sort(delegate (LODObject x, LODObject y)
            {
                BreakableObjectTime a = x.lodObject.GetComponentInChildren<BreakableObjectTime>();
@@ -73,7 +73,11 @@ public class BreakableObjectPool
 
         // Empty only when the cap is zero or less.
         HdDebug.Assert(mInstances.Count > 0, String.Format("No instances for {0}", enemyData.name));
-        return mInstances[mInstances.Count - 1].lodObject;
+        LODObject oldest = mInstances[mInstances.Count - 1];
+        oldest.lodObject.transform.position = position;
+        oldest.lodObject.transform.rotation = quaternion;
+        oldest.ResetRagDoll();
+        return oldest.lodObject;
     }
     /// <summary>
     /// Deactivates every part so all become reusable; nothing is destroyed.

@@ -110,6 +110,8 @@ public sealed class CutSceneCommandFollowCamera : CutSceneCommand
                 if (Vector3.Distance(pos, pathPos) >= diffToMove)
                 {
                     pos = pos + diffToMove*(pathPos - pos).normalized;
+                    diffToMove = 0;
+                    break;
                 }
 
                 // Walks the corners using up a budget of 3 units; the loop stops once the budget
@@ -137,7 +139,7 @@ public sealed class CutSceneCommandFollowCamera : CutSceneCommand
         // target by currentAngle.
         correctedPositionOffset.x = 0;
 
-        float currentAngle = Quaternion.FromToRotation(target.forward, Util.ZeroY(lookAtPoint) - target.position).eulerAngles.y;
+        float currentAngle = Quaternion.FromToRotation(target.forward, Util.ZeroY(lookAtPoint - target.position)).eulerAngles.y;
         // Maps the yaw to the range -180..180 so the obstacle clamps below compare signed angles.
         if (currentAngle > 180) currentAngle -= 360;
 

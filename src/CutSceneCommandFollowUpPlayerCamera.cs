@@ -7,11 +7,13 @@ public sealed class CutSceneCommandFollowUpPlayerCamera : CutSceneCommand
     public float Time = 3;
     public float AimSpeedDegreePerSecond = 15;
     float m_InitialTime = 0;
+    float m_PreviousTime = 0;
 
     public override void Begin()
     {
         base.Begin();
         m_InitialTime = TimeControl.realTime;
+        m_PreviousTime = m_InitialTime;
         Scene.Camera.enabled = false;
     }
 
@@ -29,9 +31,9 @@ public sealed class CutSceneCommandFollowUpPlayerCamera : CutSceneCommand
         // The angle is in radians; under about 0.01 rad the camera just snaps onto the target.
         if (A > 0.01)
         {
-            // Dt is time since Begin, not since the last frame, so the allowed step grows over
-            // time; e.g. 15 deg/s after 2 s allows about 0.52 rad.
-            float Dt = (T - m_InitialTime);
+            // Dt is the real time since the last step; e.g. 15 deg/s over 0.1 s allows about
+            // 0.026 rad.
+            float Dt = (T - m_PreviousTime);
             float w = AimSpeedDegreePerSecond*Mathf.Deg2Rad;
             float dA = w*Dt;
             float da = Math.Min(A, dA);
@@ -45,6 +47,7 @@ public sealed class CutSceneCommandFollowUpPlayerCamera : CutSceneCommand
         {
             CameraTransform.LookAt(P);
         }
+        m_PreviousTime = T;
         return true;
     }
 

@@ -39,7 +39,7 @@ public sealed class CutSceneCommandMoveCamera : CutSceneCommand
     public override void Begin()
     {
         m_InitialTime = TimeControl.realTime;
-        m_PreviousTime = m_InitialTime;
+        m_PreviousTime = 0;
         m_DeltaTime = 0;
         // Only the first stored pose is read, and the list is then cleared.
         if (m_InitialTrackData.Count == 0)

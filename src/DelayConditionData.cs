@@ -35,8 +35,9 @@ public class DelayConditionData : HdEventConditionData
 	{
 	    XmlNode xmlNode = EmitXmlCommon(xmlDoc);
 		
-	    // Bounds are joined with a comma to match what GetFloatRange reads back in ParseNode.
-	    HdXmlUtils.AddItem(xmlNode, xmlDoc, "time", m_MinDelay.ToString() + "," + m_MaxDelay.ToString());	
+	    // Bounds are written in the invariant culture and joined with a comma, to match what
+	    // GetFloatRange reads back in ParseNode.
+	    HdXmlUtils.AddItem(xmlNode, xmlDoc, "time", m_MinDelay.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + m_MaxDelay.ToString(System.Globalization.CultureInfo.InvariantCulture));	
 	
 	    return xmlNode;
 	}

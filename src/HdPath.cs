@@ -137,11 +137,10 @@ public class HdPath : MonoBehaviour
         Vector3 startPos = GetStartPosition();
         float currTime = 0;
 
-        // Steps t by frame delta time, so the result depends on frame rate. Returns 0 if the
-        // distance is never reached.
-        while (currTime <= 1.0f)
+        // Steps t by ONE_OVER_NUM up to 1. Returns 0 if the distance is never reached.
+        while (currTime < 1.0f)
         {
-            currTime += Time.deltaTime;
+            currTime = Mathf.Min(currTime + ONE_OVER_NUM, 1.0f);
             if (Vector3.Distance(GetPointAt(currTime), startPos) >= distance)
             {
                 return currTime;
@@ -554,8 +553,8 @@ public class HdPath : MonoBehaviour
             }
         }
 
-        //calculate total path length.
-        if (totalLength == 0)
+        //calculate total path length on each setup; a path without points keeps its length.
+        if (mPathPoints.Count > 0)
         {
             totalLength = GetDistanceToEndFromPoint(0);
         }
@@ -592,10 +591,14 @@ public class HdPath : MonoBehaviour
     }
 
     /// <summary>
-    /// Throws if SetupPath found no "Locators" child, because locators is then null.
+    /// Returns null when no locator has the name, or when SetupPath found no "Locators" child.
     /// </summary>
     public HdPathLocator FindLocator(string name)
     {
+        if (locators == null)
+        {
+            return null;
+        }
         foreach (HdPathLocator it in locators)
         {
             if (it.gameObject.name == name)

@@ -102,7 +102,7 @@ public class HdPathPoint : MonoBehaviour
                     Gizmos.DrawIcon(transform.position, "/PathImages/PathPoint.png");
 
                     // Show the control vectors as well.
-                    if(path.mDrawControlPoints)
+                    if(path.mDrawControlPoints && mNextPoint != null && mPrevPoint != null)
                     {
                         // The handles are placed mirrored about the point, so this single line
                         // runs through the point and shows both handles.

@@ -74,8 +74,8 @@ public class HdVersion
 
     public override int GetHashCode()
     {
-        // This hash is based on the reference, so two equal versions can give different hashes.
-        return base.GetHashCode();
+        // Built from the three parts, so equal versions give equal hashes.
+        return (mMajor * 397 + mMinor) * 397 + mMicro;
     }
 
     public override String ToString()

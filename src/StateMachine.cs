@@ -25,11 +25,13 @@ public abstract class State
 
     public virtual void Enter()
     {
-        // A resumed interrupted state keeps its original start time instead of restarting it.
+        // A resumed interrupted state keeps its original start time instead of restarting it;
+        // once resumed it counts as running again.
         if (!interrupted)
         {
             startTime = UnityEngine.Time.time;
         }
+        interrupted = false;
     }
 
     public virtual void Update()

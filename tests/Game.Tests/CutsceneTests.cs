@@ -70,15 +70,19 @@ public class CutsceneTests : EngineTest
     {
         Transform camera = mScene.transform.Find("Camera");
         Transform player = mScene.transform.Find("Player");
+        player.position = new Vector3(0, 5, 0);
+        player.rotation = Quaternion.Euler(0, 90, 0);
         var follow = new GameObject("Follow").AddComponent<CutSceneCommandFollowCamera>();
+        follow.lookAtOffset = new Vector3(2, 1, 2);
         Assert.False(follow.enabled);
         follow.Begin();
         Assert.Same(player, follow.target);
         Assert.Equal(70f, Find<Camera>("Camera").fieldOfView);
         float before = Vector3.Distance(camera.position, player.position);
-        Player.Run(20);
+        Player.Run(60);
         Assert.True(follow.Next());
         Assert.True(Vector3.Distance(camera.position, player.position) < before);
+        Assert.True(Vector3.Distance(new Vector3(0.7071f, 7, 0.7071f), camera.position) < 0.1f);
         follow.End();
         Assert.False(follow.enabled);
 

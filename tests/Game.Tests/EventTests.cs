@@ -89,6 +89,16 @@ public class EventTests : EngineTest
         Assert.Equal(0.25f, data.MinDelay);
         Assert.Equal(0.75f, data.MaxDelay);
         Assert.Equal("<condition type=\"Delay\" time=\"0.25,0.75\" />", data.EmitXml(doc).OuterXml);
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal("<condition type=\"Delay\" time=\"0.25,0.75\" />", data.EmitXml(doc).OuterXml);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
 
         HdEventCondition delay = data.CreateRunTimeEntity();
         delay.Start();

@@ -71,6 +71,7 @@ public class MathsTests : EngineTest
         Assert.True(v > new HdVersion(1, 9, 5));
         Assert.True(v <= new HdVersion(1, 10, 0));
         Assert.True(v.Equals(new HdVersion(1, 10, 0)));
+        Assert.Contains(v, new System.Collections.Generic.HashSet<HdVersion> { new HdVersion(1, 10, 0) });
         Assert.False(v.Equals(null));
         Assert.True(v != new HdVersion(1, 10, 1));
     }

@@ -37,7 +37,7 @@ public class PathTests : EngineTest
         Assert.Equal(Vector3.right, path.GetStartDirection());
         Assert.Equal(20f, path.GetDistanceToEndFromPoint(0f), 3);
         Assert.Equal(20f, path.TotalLength, 3);
-        Assert.InRange(path.GetTimeForDistance(5f), 0.25f, 0.25f + Player.FrameTime);
+        Assert.Equal(0.25f, path.GetTimeForDistance(5f), 2);
         Vector3 next = path.GetNextPointByTimeAndDistance(path.GetStartPosition(), 0f, 10f, out float nextTime);
         Assert.Equal(10f, next.x, 1);
         Assert.Equal(0.5f, nextTime, 2);
@@ -54,6 +54,11 @@ public class PathTests : EngineTest
         path.Reverse();
         Assert.Equal(new Vector3(20, 0, 0), path.GetEndPosition());
         Assert.Null(path.getLocatorComponents<HdPathSpeedLocator>());
+
+        HdPath empty = Add<HdPath>("Empty");
+        empty.Init();
+        Assert.Equal(0, empty.GetNumberOfPoints());
+        Assert.Null(empty.FindLocator("Start"));
     }
 
     [Fact]

@@ -73,7 +73,8 @@ public class PoolTests : EngineTest
         Assert.NotSame(first, second);
         second.SetActive(true);
         Player.Frame();
-        Assert.Same(first, pool.Instantiate(soldier, Vector3.zero, Quaternion.identity));
+        Assert.Same(first, pool.Instantiate(soldier, Vector3.right, Quaternion.identity));
+        Assert.Equal(Vector3.right, first.transform.position);
 
         Player.Run((int)(3f / Player.FrameTime));
         Material material = renderer.sharedMaterial;

@@ -72,5 +72,13 @@ public class SoundTests : EngineTest
         Player.Run(6);
         Assert.Equal(2, fired.Count);
         Assert.InRange(fired[1] - start, 0.5f, 0.55f);
+
+        var repeating = new ScheduledAction();
+        int repeats = 0;
+        System.Action<object[]> repeat = null;
+        repeat = args => { if (++repeats < 3) repeating.Schedule(0.1f, repeat, null); };
+        repeating.Schedule(0.1f, repeat, null);
+        Player.Run(20);
+        Assert.Equal(3, repeats);
     }
 }

@@ -36,6 +36,7 @@ public class StorageTests
         StorageManagerImplementation.CopySave(game, other);
         Assert.Equal(new byte[] { 9, 9 }, StorageManagerImplementation.ReadFile(Copy("other", 1)));
         Assert.Equal(4, StorageManagerImplementation.ReadSaveFileInfo(other)[0].count);
+        Assert.Equal(Copy("other", 1), StorageManagerImplementation.ReadSaveFileInfo(other)[0].filepath);
 
         StorageManagerImplementation.DeleteSave(game);
         Assert.False(Directory.Exists(Path.Combine(mDir, "game.sav.dir")));

@@ -170,13 +170,15 @@ namespace Zenmetor.StorageManagerInternals
 
 			for (int i = 0; i <= backupsCount; i ++)
 			{
+				// The infos are sorted by count, so each copy's own info is found by its path.
+				SaveFileInfo saveInfo = Array.Find(saveInfos, si => si.filepath == GetSaveFileName(from, i));
 				// Copies without a readable check file are skipped.
-				if (saveInfos[i].loaded == true)
+				if (saveInfo.loaded == true)
 				{
 					File.Copy(GetSaveFileName(from, i), GetSaveFileName(to, i));
 					// The check file is written afresh for the target path, with the same hash and
 					// count, rather than copied.
-					SaveFileInfo info = new SaveFileInfo(GetSaveFileName(to, i), saveInfos[i].hash, saveInfos[i].count);
+					SaveFileInfo info = new SaveFileInfo(GetSaveFileName(to, i), saveInfo.hash, saveInfo.count);
 					WriteSaveFileInfo(info);
 				}
 

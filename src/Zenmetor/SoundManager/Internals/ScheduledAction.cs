@@ -47,15 +47,18 @@ namespace Zenmetor.SoundManager.Internals
         
         private void FinalizeAction()
         {
-            if (_callback != null)
-            {
-                _callback(_args);
-                // Cleared after the call so the callback runs at most once per Schedule.
-                _callback = null;
-                _args = null;
-            }
-            
+            Action<object[]> callback = _callback;
+            object[] args = _args;
+            // Cleared and unsubscribed before the call, so the callback runs at most once per
+            // Schedule and a callback that schedules again keeps its new action.
+            _callback = null;
+            _args = null;
             UnSubscribeFromUpdate();
+
+            if (callback != null)
+            {
+                callback(args);
+            }
         }
 
         private void SubscribeToUpdate()
