@@ -117,8 +117,8 @@ public class BankPopup : NUIPopup
             Main.Instance.Events.onSoftCurrencyChanged -= OnStatsChange;
             Main.Instance.Events.onHardCurrencyChanged -= OnStatsChange;
             Main.Instance.Events.onIapPurchased -= OnIAPPurchased;
+            Main.Instance.ShopData.onIAPsValidationUpdated -= Populate;
         }
-        Main.Instance.ShopData.onIAPsValidationUpdated -= Populate;
         _shopItems.Clear();
     }
 
@@ -213,6 +213,7 @@ public class BankPopup : NUIPopup
     {
         _shopItems.ForEach(e => e.Remove());
         _shopItems.Clear();
+        _selectedPlate = null;
     }
 
     private void UpdatePlayerInfo()

@@ -126,10 +126,13 @@ public class LogoOCP : NUIElement
 	private void Update()
 	{
 		// Dividing by timeScale keeps the clip speeds steady in real time. For example a timeScale
-		// of 0.5 doubles the clip speed. A timeScale of 0 gives infinite speed.
-		this._showClip.speed = this.showAnimSpeed / Time.timeScale;
-		this._rotationClip.speed = this.rotateAnimSpeed / Time.timeScale;
-		this._textClip.speed = this.textAnimSpeed / Time.timeScale;
+		// of 0.5 doubles the clip speed. A timeScale of 0 keeps the last speeds.
+		if (Time.timeScale > 0f)
+		{
+			this._showClip.speed = this.showAnimSpeed / Time.timeScale;
+			this._rotationClip.speed = this.rotateAnimSpeed / Time.timeScale;
+			this._textClip.speed = this.textAnimSpeed / Time.timeScale;
+		}
 		if (this._isRotating)
 		{
 			// After the steady pause ends and the clip has stopped, start the next burst of

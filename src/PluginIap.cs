@@ -26,7 +26,8 @@ public class PluginIap : PluginBase
     private bool mValidating;
     private Dictionary<string, PluginIapRequestData> mValidateDict = null;
     private bool mConsuming;
-    private List<IIAPProduct> mProducts = new List<IIAPProduct>();
+    // Null until the store has validated the products.
+    private List<IIAPProduct> mProducts = null;
     private Action<string, int, string, string> mOnTransactionCompleted = (productId, quantity, transactionId, receipt) => { };
     private Action<string, string, int> mOnTransactionFailed = (productId, error, errorCode) => { };
 
@@ -428,7 +429,7 @@ public class PluginIap : PluginBase
         string str = sb.ToString();
         decimal dec;
 
-        if (!Decimal.TryParse(str, out dec))
+        if (!Decimal.TryParse(str, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out dec))
         {
             AddMessage(String.Format("IAP: Cannot convert {0} ({1}) to a decimal.", str, price));
             return new Decimal(0);
@@ -522,7 +523,9 @@ public class PluginIap : PluginBase
         }
         if (!validationSucceeded)
         {   
+            RunPurchaseDelegate(Result.Fail, productId, null, null);
             mOnTransactionFailed(productId, errorCode, statusCode);
+            mProductId = null;
         }
         AddMessage(string.Format("Validate success:{0}", validationSucceeded));
         mValidating = false;

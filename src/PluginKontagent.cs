@@ -76,7 +76,7 @@ public class PluginKontagent : PluginBase
         {
             return;
         }
-        Log(eventType, st1, (string)null, (string)null, (int?)null, (int?)null, null);
+        Log(st1, (string)null, (string)null, eventType, (int?)null, (int?)null, null);
     }
 
     public void Log(string st1, string st2, string st3, string name, int? val, int? level)
@@ -86,7 +86,7 @@ public class PluginKontagent : PluginBase
             return;
         }
 
-        Log(name, st1, st2, st3, level, val, null);
+        Log(st1, st2, st3, name, val, level, null);
     }
 
     public void Log(string st1, string st2, string st3, string name, int? val, int? level,

@@ -76,6 +76,8 @@ public class PluginMopub : PluginBase
       if(zone != null)
           Zenmetor.Plugins.AAds.Advertising.ShowInterstitial(zone);
       else return false;
+      // The show call reports no finish here, so the time gap counts from the show.
+      m_LastShowTime = DateTime.Now;
       return true;
    }
 

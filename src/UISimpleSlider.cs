@@ -105,9 +105,9 @@ using UnityEngine;
         {
             if(IsDamping() || force)
             {
-                // Dividing by timeScale keeps the easing speed the same when game time is slowed
-                // or sped up.
-                float ts = Time.deltaTime / Time.timeScale * damping;
+                // Unscaled time keeps the easing speed the same when game time is slowed, sped up
+                // or paused.
+                float ts = Time.unscaledDeltaTime * damping;
 
                 // Easing runs twice as fast while the finger is on the bar.
                 if (_dragging)
@@ -161,9 +161,9 @@ using UnityEngine;
 
         public float progressValue
         {
-            get { return _value; }
+            get { return _value / 0.96f; }
             // Setting the value clamps to 0..1, scales by 0.96 and snaps at once; for example 0.5
-            // becomes 0.48.
+            // becomes 0.48, which reads back as 0.5.
             set { _value = Mathf.Clamp01(value) * 0.96f; Update(true); }
         }
 

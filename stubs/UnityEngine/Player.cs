@@ -157,6 +157,7 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; private set; }
         public static float timeScale { get; set; } = 1f;
@@ -169,6 +170,7 @@ namespace UnityEngine
         {
             frameCount++;
             deltaTime = step * timeScale;
+            unscaledDeltaTime = step;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
             realtimeSinceStartup += step;

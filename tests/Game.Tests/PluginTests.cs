@@ -86,6 +86,13 @@ public class PluginTests : EngineTest
             return Encoding.UTF8.GetBytes(json);
         }))
         {
+            var fresh = new PluginIap();
+            fresh.Parse(Node("<config enabled='true'/>"));
+            int validations = 0;
+            fresh.AddProductsValidatedDelegate(() => validations++);
+            fresh.Initialize();
+            Assert.Equal(1, validations);
+
             PluginIap iap = Singleton<PluginManager>.Instance.Iap;
             iap.Parse(Node("<config enabled='true' useGVS='true' stage_GVSUrl='" + server.Url + "' gameId='t5'><iap_products>"
                 + "<item iap='com.zenmetor.t5.test_pack' price='€1,99' price_cents='199' type='Pack'/>"
@@ -107,8 +114,10 @@ public class PluginTests : EngineTest
             valid = false;
             iap.Purchase("com.zenmetor.t5.test_pack", (result, productId, transactionId, receipt) => results.Add(result));
             RunUntil(() => !iap.WaitingOnServerRequest());
-            Assert.Single(results);
+            Assert.Equal(new[] { PluginIap.Result.Success, PluginIap.Result.Fail }, results);
             Assert.Equal(new[] { "com.zenmetor.t5.test_pack" }, failures);
+            Assert.True(iap.Purchase("com.zenmetor.t5.test_pack", (result, productId, transactionId, receipt) => results.Add(result)));
+            RunUntil(() => !iap.WaitingOnServerRequest());
         }
     }
 
@@ -137,8 +146,6 @@ public class PluginTests : EngineTest
 
         PlayerPrefs.SetString("mopub_tutoial_end", DateTime.Now.AddMinutes(-20).ToString());
         mopub.SetTutorialState();
-        Assert.True(mopub.ShowInterstitial(PluginMopub.PrefetchType.MainScreenToMissions));
-        Assert.Contains("[Ads] Interstitial: main screen to missions", Log);
         Assert.False(mopub.ShowInterstitial(PluginMopub.PrefetchType.TypeCount));
 
         Tutorial tutorial = Add<Tutorial>("Tutorial");
@@ -147,6 +154,11 @@ public class PluginTests : EngineTest
         Player.Frame();
         Assert.NotEqual(string.Empty, PlayerPrefs.GetString("mopub_tutoial_end"));
         GameAnalytics.paymentGroup = GameAnalytics.PaymentGroup.Payers;
+        Assert.False(mopub.ShowInterstitial(PluginMopub.PrefetchType.StoreClose));
+
+        GameAnalytics.paymentGroup = GameAnalytics.PaymentGroup.NonPayers;
+        Assert.True(mopub.ShowInterstitial(PluginMopub.PrefetchType.MainScreenToMissions));
+        Assert.Contains("[Ads] Interstitial: main screen to missions", Log);
         Assert.False(mopub.ShowInterstitial(PluginMopub.PrefetchType.StoreClose));
     }
 
@@ -224,6 +236,8 @@ public class PluginTests : EngineTest
         var kontagent = new PluginKontagent();
         kontagent.Parse(Node("<config enabled='true'/>"));
         kontagent.RevenueTracking("com.zenmetor.t5.gold_large");
+        kontagent.Log("mission_start", "m1");
+        kontagent.Log("a", "b", "c", "shop", 5, 2);
         var appirater = new PluginAppirater();
         appirater.Parse(Node("<config enabled='true' url='x'/>"));
         appirater.UserDidSignificantEvent();
@@ -238,6 +252,8 @@ public class PluginTests : EngineTest
         Assert.Contains("[AdX] Purchase 0 USD", Log);
         Assert.Contains("[Nanigans] Purchase gold_small 99", Log);
         Assert.Contains("[Kontagent] Revenue 499", Log);
+        Assert.Contains("[Kontagent] Event mission_start m1   ", Log);
+        Assert.Contains("[Kontagent] Event shop a b c 2 5", Log);
         Assert.Contains("[Appirater] Ready", Log);
         Assert.DoesNotContain("[Appirater] Significant event", Log);
         Assert.Contains("TrialPay: Opened offer wall.", Log);

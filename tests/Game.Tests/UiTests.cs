@@ -173,9 +173,11 @@ public class UiTests : EngineTest
 
         UICamera.currentTouch.pos = new Vector2(Screen.width / 2f + 100f, Screen.height / 2f);
         UICamera.Notify(go, "OnPress", true);
-        Assert.Equal(0.48f, slider.progressValue, 4);
+        Assert.Equal(0.5f, slider.progressValue, 4);
+        Time.timeScale = 0f;
         Player.Run(2);
         Assert.InRange(bar.progressValue, 0.01f, 0.47f);
+        Time.timeScale = 1f;
 
         UICamera.currentTouch.pos = new Vector2(Screen.width / 2f + 300f, Screen.height / 2f);
         UICamera.Notify(go, "OnDrag", Vector2.zero);
@@ -186,6 +188,7 @@ public class UiTests : EngineTest
         Assert.True(GameObject.Find("ZZZ_SoundManager").transform.Find("generic_button_tap").GetComponent<AudioSource>().isPlaying);
 
         slider.progressValue = 0.5f;
+        slider.progressValue = slider.progressValue;
         Assert.Equal(0.48f, bar.progressValue, 4);
         Assert.Equal(0.48f, values[values.Count - 1], 4);
     }
