@@ -71,6 +71,10 @@ public class GamePostEffects : MonoBehaviour
     private void OnDestroy()
     {
         CleanUpDepthTexture();
+        if (_depthNormalCam)
+        {
+            Destroy(_depthNormalCam.gameObject);
+        }
     }
 
     private void OnPreRender()

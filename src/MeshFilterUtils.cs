@@ -189,9 +189,13 @@ public class MeshFilterUtils
                     combinedNormals.Add( filterObject.mesh.normals[j]);
                 }
 
+                // Tangents turn with the object into world space, as its vertices do; w keeps the
+                // binormal sign.
                 for (int j = 0; j < filterObject.mesh.tangents.Length; j++)
                 {
-                    combinedTangents.Add( filterObject.mesh.tangents[j]);
+                    Vector4 tangent = objectList[i].transform.TransformDirection(filterObject.mesh.tangents[j]);
+                    tangent.w = filterObject.mesh.tangents[j].w;
+                    combinedTangents.Add( tangent);
                 }
                 // The atlas slot is matched by texture name. If no name matches, index stays -1
                 // and the UVs are copied unchanged.

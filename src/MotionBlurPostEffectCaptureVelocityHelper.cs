@@ -101,6 +101,8 @@ public class MotionBlurPostEffectCaptureVelocityHelper : MonoBehaviour
         if (true == _skinning)
         {
             DestroyImmediate (_frozenRenderer.gameObject);
+            DestroyImmediate (_frozenMesh);
+            _frozenMesh = null;
             _skinningRenderer = null;
             _frozenMeshFilter = null;
             _frozenTransform = null;

@@ -29,7 +29,7 @@ public class MotionBlurPostEffectSettings : PostEffectSettings
     {
         base.Clone(other);
         MotionBlurPostEffectSettings oth = (MotionBlurPostEffectSettings)other;
-        // velocityBufferSize is not copied here, so clones keep its default value.
+        oth.velocityBufferSize = velocityBufferSize;
         oth.blurScale = blurScale;
         oth.stretchBlurredGeometry = stretchBlurredGeometry;
         oth.cullingMask = cullingMask;

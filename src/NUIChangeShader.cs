@@ -172,8 +172,10 @@ using UnityEngine;
                 material.refs--;
                 if (material.refs <= 0)
                 {
-                    // The entry is dropped from the cache once no swap uses it.
+                    // The entry is dropped from the cache, and its copy destroyed, once no swap uses
+                    // it.
                     _materials.Remove(_materialKey.Value);
+                    Destroy(material.material);
                 }
             }
             

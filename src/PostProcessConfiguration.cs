@@ -102,15 +102,14 @@ public class PostProcessConfiguration : MonoBehaviour
         GameObject go = new GameObject(name, typeof(PostProcessConfiguration));
 
         PostProcessConfiguration conf = go.GetComponent<PostProcessConfiguration>();
-        conf.SharedConfiguration = SharedConfiguration;
         if (SettingsChanged)
         {
             Init();
         }
         foreach (KeyValuePair<Type, PostEffectSettings> settPair in _currentSettings)
         {
-            // Settings from the shared configuration are copied onto the clone too, which also
-            // keeps the same SharedConfiguration.
+            // Settings from the shared configuration are copied onto the clone too, so the clone
+            // needs no SharedConfiguration and a blend never writes into the shared settings.
             PostEffectSettings sett = (PostEffectSettings)conf.gameObject.AddComponent(settPair.Value.GetType().ToString());
             settPair.Value.Clone(sett);
         }

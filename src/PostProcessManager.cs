@@ -64,13 +64,19 @@ public class PostProcessManager : MonoBehaviour
         }
         set
         {
+            // A running blend ends here, and its temporary clone from Interpolate goes with it.
+            if (_haveTarget)
+            {
+                DestroyObject(_currentConfiguration.gameObject);
+                _haveTarget = false;
+            }
             _currentConfiguration = value;
         }
     }
 
     public void ResetConfiguration()
     {
-        _currentConfiguration = defaultConfiguration;
+        CurrentConfiguration = defaultConfiguration;
     }
 
     /// <summary>

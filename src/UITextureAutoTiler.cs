@@ -15,6 +15,7 @@ using UnityEngine;
         public Vector3 shift = new Vector3(0f, 0, -5f);
 
         UITexture _texture;
+        Material _material;
 
         void Awake()
         {
@@ -25,8 +26,13 @@ using UnityEngine;
         {
             // A copy per instance, so setting _Scale does not change other widgets sharing the
             // material.
-            _texture.material = new Material(_texture.material);
+            _texture.material = _material = new Material(_texture.material);
             Update();
+        }
+
+        void OnDestroy()
+        {
+            Destroy(_material);
         }
 
         void Update()

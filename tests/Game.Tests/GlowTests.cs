@@ -104,6 +104,8 @@ public class GlowTests : EngineTest
         Texture2D atlas = MeshFilterUtils.GetCombinedTextureByName("_MainTex", new List<GameObject> { a, b });
         Assert.Equal(128, atlas.width);
 
+        b.transform.rotation = Quaternion.Euler(90, 0, 0);
+        b.GetComponent<MeshFilter>().sharedMesh.tangents = new[] { new Vector4(0, 1, 0, -1), new Vector4(0, 1, 0, -1), new Vector4(0, 1, 0, -1) };
         GameObject combined = MeshFilterUtils.CombineMeshFilters(3, new List<GameObject> { a, b }, true, null, true);
         Mesh mesh = combined.GetComponent<MeshFilter>().mesh;
         Assert.Equal(6, mesh.vertexCount);
@@ -112,6 +114,7 @@ public class GlowTests : EngineTest
         Assert.Equal(new Vector2(0.5f, 0.5f), mesh.uv[2]);
         Assert.Equal(new Vector2(0.75f, 0.5f), mesh.uv2[1]);
         Assert.Equal(Vector3.forward, mesh.normals[0]);
+        Assert.True(new Vector4(0, 0, 1, -1) == mesh.tangents[0]);
         Assert.Equal(3, combined.renderer.lightmapIndex);
         Assert.Equal(128, combined.renderer.material.mainTexture.width);
         Assert.Equal("brick", brick.mainTexture.name);

@@ -73,6 +73,20 @@ public class PostProcessTests : EngineTest
         manager.ResetConfiguration();
         Assert.Same(configuration, manager.CurrentConfiguration);
 
+        var shared = new GameObject("Shared").AddComponent<PostProcessConfiguration>();
+        shared.gameObject.AddComponent<BloomWithLensGlarePostEffectSettings>().enabled = false;
+        configuration.SharedConfiguration = shared;
+        target.gameObject.AddComponent<BloomWithLensGlarePostEffectSettings>().enabled = false;
+        manager.Interpolate(target, 1f);
+        Player.Run(2);
+        blending = manager.CurrentConfiguration;
+        Assert.NotNull(blending.GetComponent<BloomWithLensGlarePostEffectSettings>());
+        manager.enabled = false;
+        manager.enabled = true;
+        Player.Run(40);
+        Assert.Same(configuration, manager.CurrentConfiguration);
+        Assert.True(configuration != null && blending == null);
+
         PostProcessManager.SetScreenSize(10, 5000);
         Assert.True(PostProcessManager.GetScreenSize(out int width, out int height));
         Assert.Equal(16, width);
@@ -163,6 +177,11 @@ public class PostProcessTests : EngineTest
         Assert.Equal(3, bloom.GetPassCount());
         Assert.NotSame(displacement, compose.GetTexture("_DisplacementTex"));
         Assert.Equal(temporaries, RenderTexture.temporaryCount);
+
+        var skinned = new GameObject("Skinned").AddComponent<SkinnedMeshRenderer>().gameObject.AddComponent<MotionBlurPostEffectCaptureVelocityHelper>();
+        Mesh frozen = skinned.velocityRenderer.GetComponent<MeshFilter>().sharedMesh;
+        skinned.enabled = false;
+        Assert.True(frozen == null);
 
         Object.Destroy(helper);
         Player.Frame();

@@ -273,6 +273,10 @@ public class UiTests : EngineTest
         a.Revert();
         Assert.Null(first.overrideMaterial);
         Assert.NotNull(second.overrideMaterial);
+        Material copy = b.material;
+        b.Revert();
+        Player.Frame();
+        Assert.True(copy == null);
 
         UILabelCustom label = Add<UILabelCustom>("Label");
         label.material = shared;
