@@ -166,12 +166,10 @@ namespace Zenmetor.StorageManagerInternals
 				Directory.Delete(toDir, true);
 			Directory.CreateDirectory(toDir);
 
-			SaveFileInfo[] saveInfos = ReadSaveFileInfo(from);
-
 			for (int i = 0; i <= backupsCount; i ++)
 			{
-				// The infos are sorted by count, so each copy's own info is found by its path.
-				SaveFileInfo saveInfo = Array.Find(saveInfos, si => si.filepath == GetSaveFileName(from, i));
+				// Each copy reads its own check file, by index rather than in count order.
+				SaveFileInfo saveInfo = GetSaveFileInfo(GetSaveFileName(from, i));
 				// Copies without a readable check file are skipped.
 				if (saveInfo.loaded == true)
 				{
