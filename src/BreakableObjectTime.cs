@@ -9,8 +9,8 @@ public class BreakableObjectTime : MonoBehaviour{
 	void Start()
 	{
 		mDissolveStarted = false;
-		mTargetTime1 = Main.Instance.Settings.GetFloat("hide_breakables").Value;
-		mTargetTime2 = Main.Instance.Settings.GetFloat("dissolve_time").Value;
+		mHideTime = Main.Instance.Settings.GetFloat("hide_breakables").Value;
+		mDissolveTime = Main.Instance.Settings.GetFloat("dissolve_time").Value;
 	}
 	/// <summary>
 	/// Resets the timer and replaces the material each time the object is taken from the pool,
@@ -31,7 +31,7 @@ public class BreakableObjectTime : MonoBehaviour{
 		mTime += Time.deltaTime;
 		// First phase waits hide_breakables seconds, then the timer restarts for the dissolve_time
 		// phase.
-		if(mTime > mTargetTime1 && !mDissolveStarted)
+		if(mTime > mHideTime && !mDissolveStarted)
 		{
 			//dissolve then hide
 			SkinnedMeshRenderer[] smr = gameObject.GetComponentsInChildren<SkinnedMeshRenderer>();
@@ -42,14 +42,14 @@ public class BreakableObjectTime : MonoBehaviour{
 				// The shader gets the dissolve window as level times, from now to now plus
 				// dissolve_time.
 				m.material.SetFloat("_Time0", Time.timeSinceLevelLoad);
-				m.material.SetFloat("_Time1", Time.timeSinceLevelLoad + mTargetTime2);
+				m.material.SetFloat("_Time1", Time.timeSinceLevelLoad + mDissolveTime);
 				m.material.SetColor("_BorderColor", new Color(0.25f,0.25f,0.75f,0));
 			}
 			mDissolveStarted = true;
 			mTime = 0;
 		}
 		// After the dissolve, the object is deactivated rather than destroyed so it can be reused.
-		if(mDissolveStarted && mTime > mTargetTime2)
+		if(mDissolveStarted && mTime > mDissolveTime)
 		{
 			gameObject.SetActive(false);
 		}
@@ -62,7 +62,7 @@ public class BreakableObjectTime : MonoBehaviour{
 		}
 	}
 	private float mTime;
-	private float mTargetTime1;
-	private float mTargetTime2;
+	private float mHideTime;
+	private float mDissolveTime;
 	private bool mDissolveStarted;
 }

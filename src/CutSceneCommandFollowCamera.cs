@@ -62,11 +62,10 @@ public sealed class CutSceneCommandFollowCamera : CutSceneCommand
 
         float dt = Time.deltaTime;
 
-        // Whatever these variable names say, rightFoot reads the left-foot IK goal and leftFoot
-        // the right-foot goal, so feetDelta is right-goal height minus left-goal height.
-        float rightFoot = target.GetComponent<Animator>().GetIKPosition(AvatarIKGoal.LeftFoot).y;
-        float leftFoot = target.GetComponent<Animator>().GetIKPosition(AvatarIKGoal.RightFoot).y;
-        float feetDelta = leftFoot - rightFoot;
+        // feetDelta is the right foot's IK goal height minus the left foot's.
+        float leftFoot = target.GetComponent<Animator>().GetIKPosition(AvatarIKGoal.LeftFoot).y;
+        float rightFoot = target.GetComponent<Animator>().GetIKPosition(AvatarIKGoal.RightFoot).y;
+        float feetDelta = rightFoot - leftFoot;
         float feetDeltaAmplitude = Mathf.Abs(feetDelta);
 
         // Each time the timer runs out, new random targets are picked and the next pick is
@@ -128,7 +127,7 @@ public sealed class CutSceneCommandFollowCamera : CutSceneCommand
             // lookAtOffset point is kept.
             if (diffToMove <= 0)
             {
-                Debug.DrawLine(((Component)target).transform.position, pos, new UnityEngine.Color(1.0f, 0.5f, 0.0f));
+                Debug.DrawLine(target.position, pos, new UnityEngine.Color(1.0f, 0.5f, 0.0f));
                 // With a blend factor of 1 this is the path point at the look point's height.
                 lookAtPoint = Vector3.Lerp(lookAtPoint, Util.ZeroY(pos) + Vector3.up * lookAtPoint.y, 1.0f);
             }
@@ -145,8 +144,8 @@ public sealed class CutSceneCommandFollowCamera : CutSceneCommand
 
         // Probes with 0.5-radius spheres half a unit ahead, on each side of the target, at camera
         // height.
-        bool isObstacleRight = Physics.OverlapSphere(((Component)target).transform.position + Vector3.up*positionOffset.y + 0.5f * (((Component)target).transform.forward) - 0.5f * (((Component)target).transform.right), 0.5f, Const.MaskObstacles).Any();
-        bool isObstacleLeft  = Physics.OverlapSphere(((Component)target).transform.position + Vector3.up*positionOffset.y + 0.5f * (((Component)target).transform.forward) + 0.5f * (((Component)target).transform.right), 0.5f, Const.MaskObstacles).Any();
+        bool isObstacleRight = Physics.OverlapSphere(target.position + Vector3.up*positionOffset.y + 0.5f * target.forward - 0.5f * target.right, 0.5f, Const.MaskObstacles).Any();
+        bool isObstacleLeft  = Physics.OverlapSphere(target.position + Vector3.up*positionOffset.y + 0.5f * target.forward + 0.5f * target.right, 0.5f, Const.MaskObstacles).Any();
 
         if (isObstacleRight) Debug.DrawRay(target.position, -target.right, Color.red);
         if (isObstacleLeft) Debug.DrawRay(target.position, target.right, Color.red);

@@ -63,8 +63,7 @@ public sealed class CutSceneCommandFollowUpPlayerCamera : CutSceneCommand
     {
         get
         {
-            Vector3 R = Scene.Player.transform.position + AimPointOffset;
-            return R;
+            return Scene.Player.transform.position + AimPointOffset;
         }
     }
 

@@ -76,15 +76,15 @@ public sealed class CutSceneCommandMoveCamera : CutSceneCommand
             End();
             return false;
         }
-        float TT = TimeControl.realTime - m_InitialTime;
-        if (TT >= m_Time)
+        float elapsed = TimeControl.realTime - m_InitialTime;
+        if (elapsed >= m_Time)
         {
             End();
             return false;
         }
-        m_DeltaTime = (TT - m_PreviousTime);
-        Interpolate(TT*m_InvTime);
-        m_PreviousTime = TT;
+        m_DeltaTime = (elapsed - m_PreviousTime);
+        Interpolate(elapsed*m_InvTime);
+        m_PreviousTime = elapsed;
         return true;
     }
 

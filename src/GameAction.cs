@@ -1,13 +1,8 @@
 using System;
-using System.Runtime.CompilerServices;
 
 public abstract class GameAction
 {
 	private ActionState _state;
-
-	private Action<GameAction> _onFinish;
-
-	private Action<GameAction> _onTerminate;
 
 	public ActionState actionState
 	{
@@ -21,31 +16,9 @@ public abstract class GameAction
 		}
 	}
 
-	public event Action<GameAction> OnFinish {
-		[MethodImpl(MethodImplOptions.Synchronized)]
-		add
-		{
-			_onFinish += value;
-		}
-		[MethodImpl(MethodImplOptions.Synchronized)]
-		remove
-		{
-			_onFinish -= value;
-		}
-	}
+	public event Action<GameAction> OnFinish;
 
-	public event Action<GameAction> OnTerminate {
-		[MethodImpl(MethodImplOptions.Synchronized)]
-		add
-		{
-			_onTerminate += value;
-		}
-		[MethodImpl(MethodImplOptions.Synchronized)]
-		remove
-		{
-			_onTerminate -= value;
-		}
-	}
+	public event Action<GameAction> OnTerminate;
 
 	protected GameAction()
 	{
@@ -77,9 +50,9 @@ public abstract class GameAction
 		// observe a released action already marked ended.
 		Release();
 		_state = ActionState.Terminated;
-		if (_onTerminate != null)
+		if (OnTerminate != null)
 		{
-			_onTerminate(this);
+			OnTerminate(this);
 		}
 	}
 
@@ -91,9 +64,9 @@ public abstract class GameAction
 		Release();
 		_state = ActionState.Finished;
 		// Null check skips the call when no listener subscribed.
-		if (_onFinish != null)
+		if (OnFinish != null)
 		{
-			_onFinish(this);
+			OnFinish(this);
 		}
 	}
 

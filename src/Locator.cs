@@ -198,10 +198,10 @@ public abstract class Locator : MonoBehaviourExt
         // returns false.
         m_tagHashes = null; // clear any old legacy settings
 
-        char[] demilt = new char[] {','};
+        char[] delimiter = new char[] {','};
         if (!string.IsNullOrEmpty(tags))
         {
-            string[] tag_array = tags.ToLower().Split(demilt);
+            string[] tag_array = tags.ToLower().Split(delimiter);
             if (tag_array != null)
             {
                 m_tagHashes = new int[tag_array.Length];

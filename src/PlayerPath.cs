@@ -17,11 +17,11 @@ public class PlayerPath : HdPath {
 	void Start ()
 	{
 		// Points are ordered by name, so their names must sort into path order.
-		List<HdPathPoint> paths = new List<HdPathPoint>(GetComponentsInChildren<HdPathPoint>());
-		paths.Sort((a, b) => a.name.CompareTo(b.name));
+		List<HdPathPoint> points = new List<HdPathPoint>(GetComponentsInChildren<HdPathPoint>());
+		points.Sort((a, b) => a.name.CompareTo(b.name));
 		// Snaps the path ends onto the covers' inside points; needs at least one child point.
-		paths[0].transform.position = m_originCover.inside.position;
-		paths[paths.Count - 1].transform.position = m_destinationCover.inside.position;
+		points[0].transform.position = m_originCover.inside.position;
+		points[points.Count - 1].transform.position = m_destinationCover.inside.position;
 
 		// Registers only with the origin cover, so the path is walked one way.
 		m_originCover.AddPath(this);

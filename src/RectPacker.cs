@@ -87,19 +87,19 @@ internal class RectPacker {
 	    /// returned and the block stays unplaced.
 	    /// </summary>
 	    public static Node Grow(ref Node root, int w, int h) {
-	        bool can1 = h <= root.h;
-	        bool can2 = w <= root.w;
+	        bool canGrowRight = h <= root.h;
+	        bool canGrowDown = w <= root.w;
 	        // Example: root 10x30 and a 5 wide block gives 30 < 15 false, so growing right is
 	        // preferred to keep the sheet roughly square.
-	        bool shouldExpand1 = can1 && !(root.h < (root.w + w)); // attempt to keep square-ish by growing right when height is much greater than width
-	        bool shouldExpand2 = can2 && !(root.w < (root.h + h)); // attempt to keep square-ish by growing down  when width  is much greater than height
-	        if (shouldExpand2) {
+	        bool shouldGrowRight = canGrowRight && !(root.h < (root.w + w)); // attempt to keep square-ish by growing right when height is much greater than width
+	        bool shouldGrowDown = canGrowDown && !(root.w < (root.h + h)); // attempt to keep square-ish by growing down  when width  is much greater than height
+	        if (shouldGrowDown) {
 	            return GrowDown(ref root, w, h);
-	        } else if (shouldExpand1) {
+	        } else if (shouldGrowRight) {
 	            return GrowRight(ref root, w, h);
-	        } else if (can2) {
+	        } else if (canGrowDown) {
 	            return GrowDown(ref root, w, h);
-	        } else if (can1) {
+	        } else if (canGrowRight) {
 	            return GrowRight(ref root, w, h);
 	        } else {
 	            return null; // need to ensure sensible root starting size to avoid this happening
