@@ -500,21 +500,21 @@ public class HdPath : MonoBehaviour
 
         List<Component> allTransforms = new List<Component>(GetComponentsInChildren(typeof(Transform)));
 
-        //Convert the list into an array of transforms.
-        List<Transform> arrTrnsfm = allTransforms.ConvertAll<Transform>(delegate(Component c)
+        //Convert the components into a list of transforms.
+        List<Transform> transforms = allTransforms.ConvertAll<Transform>(delegate(Component c)
         {
             return c as Transform;
         });
 
-        for (int i = 0; i < arrTrnsfm.Count; i++)
+        for (int i = 0; i < transforms.Count; i++)
         {
-            if (arrTrnsfm[i].name == "Locators")
+            if (transforms[i].name == "Locators")
             {
-                locators = arrTrnsfm[i].gameObject.GetComponentsInChildren<HdPathLocator>();
+                locators = transforms[i].gameObject.GetComponentsInChildren<HdPathLocator>();
             }
-            else if (arrTrnsfm[i].parent != null && arrTrnsfm[i].parent.gameObject == this.gameObject)
+            else if (transforms[i].parent != null && transforms[i].parent.gameObject == this.gameObject)
             {
-                PathPoint nextPoint = new PathPoint(arrTrnsfm[i].gameObject);
+                PathPoint nextPoint = new PathPoint(transforms[i].gameObject);
                 mPathPoints.Add(nextPoint);
             }
         }
@@ -524,17 +524,17 @@ public class HdPath : MonoBehaviour
 
         for (int i = 0; i < mPathPoints.Count; i++)
         {
-            for (int j = 0; j < arrTrnsfm.Count; j++)
+            for (int j = 0; j < transforms.Count; j++)
             {
-                if (arrTrnsfm[j].parent != null && arrTrnsfm[j].parent.gameObject == mPathPoints[i].mPoint)
+                if (transforms[j].parent != null && transforms[j].parent.gameObject == mPathPoints[i].mPoint)
                 {
-                    if (arrTrnsfm[j].name == PREV)
+                    if (transforms[j].name == PREV)
                     {
-                        mPathPoints[i].prevPoint = arrTrnsfm[j];
+                        mPathPoints[i].prevPoint = transforms[j];
                     }
-                    else if (arrTrnsfm[j].name == NEXT)
+                    else if (transforms[j].name == NEXT)
                     {
-                        mPathPoints[i].nextPoint = arrTrnsfm[j];
+                        mPathPoints[i].nextPoint = transforms[j];
                     }
                 }
             }
