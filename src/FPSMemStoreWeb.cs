@@ -29,8 +29,7 @@ public class FPSMemStoreWeb : FPSMemStoreAbstract
 
 	private WebClient CreateWebClient()
 	{
-		WebClient wc = new WebClient();
-		return wc;
+		return new WebClient();
 	}
 
 	private NameValueCollection CreateParams(FPSMemRecord record)

@@ -13,11 +13,11 @@ public class HdXmlReader
     public HdXmlReader( string filePath )
     {
         // we strip the extension here since resources are loaded without it
-        string appendExtension = Path.ChangeExtension(filePath, null);
+        string pathWithoutExtension = Path.ChangeExtension(filePath, null);
 
         // Resource paths are given without an extension, so "data/items.xml" is loaded as
         // "data/items". A null here is reported by InternalLoad.
-        TextAsset textAsset = HdResources.Load(appendExtension, typeof(TextAsset)) as TextAsset;
+        TextAsset textAsset = HdResources.Load(pathWithoutExtension, typeof(TextAsset)) as TextAsset;
 
         InternalLoad(textAsset, filePath);
     }

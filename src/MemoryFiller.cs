@@ -15,7 +15,7 @@ public class MemoryFiller : MonoBehaviour
         public Logger()
         {
             SetLoggerName("App.Memory");
-            SetLevel(10);
+            SetLevel(DEBUG);
         }
     }
     

@@ -266,8 +266,8 @@ namespace Zenmetor.StorageManagerInternals
 
 		public static void WriteFile(string filepath, byte[] data)
 		{
-			var dirInfo = new System.IO.FileInfo(filepath);
-			var dirName = dirInfo.Directory.FullName;
+			var fileInfo = new System.IO.FileInfo(filepath);
+			var dirName = fileInfo.Directory.FullName;
 			if(!System.IO.Directory.Exists(dirName))
 			{
 				// Creates the missing parent directory, so the first write into a new save
