@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using UnityEngine;
 
 public class FaderWindow : NUIWindow
@@ -12,37 +11,7 @@ public class FaderWindow : NUIWindow
 
 	private UIAnimationAlpha _animationAlpha;
 
-	private Action<FaderWindow.State> _onFadeComplete;
-
-	/// <summary>
-	/// Lock-free add/remove: retries the compare-exchange until no other thread swapped the
-	/// delegate in between.
-	/// </summary>
-	public event Action<FaderWindow.State> onFadeComplete
-	{
-		add
-		{
-			Action<FaderWindow.State> action = this._onFadeComplete;
-			Action<FaderWindow.State> action2;
-			do
-			{
-				action2 = action;
-				action = Interlocked.CompareExchange<Action<FaderWindow.State>>(ref this._onFadeComplete, (Action<FaderWindow.State>)Delegate.Combine(action2, value), action);
-			}
-			while (action != action2);
-		}
-		remove
-		{
-			Action<FaderWindow.State> action = this._onFadeComplete;
-			Action<FaderWindow.State> action2;
-			do
-			{
-				action2 = action;
-				action = Interlocked.CompareExchange<Action<FaderWindow.State>>(ref this._onFadeComplete, (Action<FaderWindow.State>)Delegate.Remove(action2, value), action);
-			}
-			while (action != action2);
-		}
-	}
+	public event Action<FaderWindow.State> onFadeComplete;
 
 	public bool IsFadingIn()
 	{
@@ -87,7 +56,7 @@ public class FaderWindow : NUIWindow
 		// Expects a UITexture child; the alpha animation lives on it, and it is kept after
 		// finishing so it can be replayed.
 		this._animationAlpha = Util.GetOrAddComponent<UIAnimationAlpha>(base.GetComponentInChildren<UITexture>().gameObject);
-		this._animationAlpha.onFinish += new Action(this.OnFinish);
+		this._animationAlpha.onFinish += this.OnFinish;
 		this._animationAlpha.destroyOnFinish = false;
 	}
 
@@ -99,9 +68,9 @@ public class FaderWindow : NUIWindow
 		{
 			this.Close();
 		}
-		if (this._onFadeComplete != null)
+		if (this.onFadeComplete != null)
 		{
-			this._onFadeComplete(this.IsFadingOut() ? FaderWindow.State.FadeOut : FaderWindow.State.FadeIn);
+			this.onFadeComplete(this.IsFadingOut() ? FaderWindow.State.FadeOut : FaderWindow.State.FadeIn);
 		}
 	}
 
@@ -143,7 +112,7 @@ public class FaderWindow : NUIWindow
 		}
 		this._animationAlpha.duration = duration;
 		this._animationAlpha.from = ((!fadeIn) ? 1 : 0);
-		this._animationAlpha.to = (float)((!fadeIn) ? 0 : 1);
+		this._animationAlpha.to = ((!fadeIn) ? 0 : 1);
 		this._animationAlpha.Play();
 		base.GetComponent<BoxCollider>().enabled = fadeIn;
 		// Refresh so the new colour and alpha show on this frame.

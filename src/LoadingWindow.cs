@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using UnityEngine;
 
 public class LoadingWindow : NUIWindow
@@ -22,37 +21,11 @@ public class LoadingWindow : NUIWindow
 
 	private TweenAlpha _infoLabelTween;
 
-	private Action _onLoadingClosed;
-
 	/// <summary>
 	/// Raised after a tap dismisses the loading screen, once the window is closed and the fade-out
 	/// has started.
 	/// </summary>
-	public event Action onLoadingClosed
-	{
-		add
-		{
-			Action action = this._onLoadingClosed;
-			Action action2;
-			do
-			{
-				action2 = action;
-				action = Interlocked.CompareExchange<Action>(ref this._onLoadingClosed, (Action)Delegate.Combine(action2, value), action);
-			}
-			while (action != action2);
-		}
-		remove
-		{
-			Action action = this._onLoadingClosed;
-			Action action2;
-			do
-			{
-				action2 = action;
-				action = Interlocked.CompareExchange<Action>(ref this._onLoadingClosed, (Action)Delegate.Remove(action2, value), action);
-			}
-			while (action != action2);
-		}
-	}
+	public event Action onLoadingClosed;
 
 	public static LoadingWindow Open()
 	{
@@ -77,7 +50,7 @@ public class LoadingWindow : NUIWindow
 		this._bar = base.transform.Find("Left/LoadingBar").GetComponent<UISprite>();
 		this._infoLabel = base.transform.Find("Center/InfoLabel").GetComponent<UILabel>();
 		this._inputBlockButton = base.transform.Find("Center/InputBlock").GetComponent<UIBaseButton>();
-		this._inputBlockButton.onPress += new Action<bool>(this.OnPress);
+		this._inputBlockButton.onPress += this.OnPress;
 		// Blinks the info label 0 to 1 and back on unscaled time. It is enabled only for blinking
 		// text.
 		this._infoLabelTween = TweenAlpha.Begin(this._infoLabel.gameObject, 1f, 1f);
@@ -124,10 +97,8 @@ public class LoadingWindow : NUIWindow
 	public void SetProgress(float progress)
 	{
 		progress = Mathf.Lerp(0f, 1f, progress);
-		float num = UIUtil.ScreenWidth();
-		float num2 = num * progress;
 		Vector3 localScale = this._bar.transform.localScale;
-		localScale.x = num2;
+		localScale.x = UIUtil.ScreenWidth() * progress;
 		this._bar.transform.localScale = localScale;
 		Util.SetLocalX(this._bar.transform, 0f);
 	}
@@ -176,11 +147,11 @@ public class LoadingWindow : NUIWindow
 			}
 			else
 			{
-				Main.Instance.Nui.fader.FadeOut(1.5f, Color.black);
+				Main.Instance.Nui.fader.FadeOut(FadeOutTime, Color.black);
 			}
-			if (this._onLoadingClosed != null)
+			if (this.onLoadingClosed != null)
 			{
-				this._onLoadingClosed();
+				this.onLoadingClosed();
 			}
 		}
 	}

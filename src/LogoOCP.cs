@@ -141,7 +141,7 @@ public class LogoOCP : NUIElement
 			{
 				this.PlayRotation();
 			}
-			else if (this.logoAnimation.isPlaying && this._rotationClip.normalizedTime > (float)this.rotatesCount && !this.rotaionLoop)
+			else if (this.logoAnimation.isPlaying && this._rotationClip.normalizedTime > this.rotatesCount && !this.rotaionLoop)
 			{
 				this.logoAnimation.Stop();
 				this._rotationClip.time = 0f;

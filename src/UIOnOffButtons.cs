@@ -14,9 +14,9 @@ public class UIOnOffButtons : MonoBehaviour
 
 	private bool _toggle;
 
-	private Vector3 _pos1;
+	private Vector3 _onSlot;
 
-	private Vector3 _pos2;
+	private Vector3 _offSlot;
 
 	public bool Toggle
 	{
@@ -37,8 +37,8 @@ public class UIOnOffButtons : MonoBehaviour
 		OnButton = base.transform.Find("OnButton").GetComponent<UISimpleButton>();
 		OffButton = base.transform.Find("OffButton").GetComponent<UISimpleButton>();
 		// Start slots are recorded once here, so UpdateToggle must not run before Awake.
-		_pos1 = OnButton.transform.localPosition;
-		_pos2 = OffButton.transform.localPosition;
+		_onSlot = OnButton.transform.localPosition;
+		_offSlot = OffButton.transform.localPosition;
 		OffButton.onClick += delegate () {
 			Toggle = !Toggle;
 		};
@@ -51,11 +51,11 @@ public class UIOnOffButtons : MonoBehaviour
 
 	private void UpdateToggle()
 	{
-		OnButton.transform.localPosition = (_toggle ? _pos1 : _pos2);
-		OffButton.transform.localPosition = (_toggle ? _pos2 : _pos1);
-		string text = "ON";
-		string text2 = "OFF";
-		OnButton.SetText(_toggle ? text : text2);
-		OffButton.SetText(_toggle ? text2 : text);
+		OnButton.transform.localPosition = (_toggle ? _onSlot : _offSlot);
+		OffButton.transform.localPosition = (_toggle ? _offSlot : _onSlot);
+		string onText = "ON";
+		string offText = "OFF";
+		OnButton.SetText(_toggle ? onText : offText);
+		OffButton.SetText(_toggle ? offText : onText);
 	}
 }

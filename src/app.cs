@@ -40,9 +40,9 @@ public class App : MonoBehaviour
         {
             if (_instance == null)
             {
-                GameObject oink = new GameObject("App");
-                _instance = oink.AddComponent<App>();
-                DontDestroyOnLoad(oink);
+                GameObject go = new GameObject("App");
+                _instance = go.AddComponent<App>();
+                DontDestroyOnLoad(go);
             }
             return _instance;
         }
