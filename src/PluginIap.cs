@@ -552,8 +552,6 @@ public class PluginIap : PluginBase
                 string errorCode = ht["errorCode"] as string;
                 
                 string serverUniqueRequestId = ht["uniqueRequestId"] as string;
-                
-                string productId = ht["productId"] as string;
 
                 AddMessage(string.Format("success:{0} errorCode:{1} uniqueRequestId:{2}", serverSuccess, errorCode, serverUniqueRequestId));
                 if (serverSuccess)

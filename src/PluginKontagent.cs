@@ -76,7 +76,7 @@ public class PluginKontagent : PluginBase
         {
             return;
         }
-        Log(st1, (string)null, (string)null, eventType, (int?)null, (int?)null, null);
+        Log(st1, null, null, eventType, null, null, null);
     }
 
     public void Log(string st1, string st2, string st3, string name, int? val, int? level)

@@ -168,9 +168,7 @@ public class PluginManager : Singleton<PluginManager>
 
     public PluginBase GetPlugin(PluginManager.Type type)
     {
-        PluginBase plugin = mPlugins[(int)type];
-
-        return plugin;
+        return mPlugins[(int)type];
     }
 
     public void AddInitialisedDelegate(InitialisedDelegate onInitialised)

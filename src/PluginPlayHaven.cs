@@ -253,11 +253,11 @@ public class PluginPlayHaven : PluginBase
             return;
         }
 
-        foreach (StoreConfigGroupItem iap2 in Main.Instance.ShopData.storeConfig.FindGroupItems("iaps"))
+        foreach (StoreConfigGroupItem groupItem in Main.Instance.ShopData.storeConfig.FindGroupItems("iaps"))
         {
             // A group item that is not an IAPShopItem makes the cast null, and reading productId
             // then throws.
-            IAPShopItem iapShopItem = iap2.item as IAPShopItem;
+            IAPShopItem iapShopItem = groupItem.item as IAPShopItem;
 
             if(iapShopItem.productId == productId)
             {
@@ -283,7 +283,6 @@ public class PluginPlayHaven : PluginBase
         }
 
         mVgpItemId = null;
-        string resultString = null;
 
         switch (result)
         {

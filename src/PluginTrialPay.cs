@@ -25,7 +25,7 @@ public class PluginTrialPay : PluginBase
             return;
         }
 
-        Zenmetor.TrialPay.onOfferwallClosed -= new Action(this.OnOfferwallClosed);
+        Zenmetor.TrialPay.onOfferwallClosed -= this.OnOfferwallClosed;
         Zenmetor.TrialPay.onReward -= this.OnReward;
     }
 

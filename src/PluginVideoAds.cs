@@ -80,7 +80,6 @@ public class PluginVideoAds : PluginBase
             return;
         }
 
-        List<Zenmetor.VideoAds.IProvider> priorityList = new List<Zenmetor.VideoAds.IProvider>();
         ZenmetorAAds.VideoAds.onVideoStarted += OnVideoStarted;
         ZenmetorAAds.VideoAds.onVideoFinished += OnVideoFinished;
 

@@ -54,11 +54,6 @@ namespace Zenmetor
     }
 }
 
-namespace Zenmetor.VideoAds
-{
-    public interface IProvider { }
-}
-
 namespace Zenmetor.AsyncOperations.Coroutines
 {
     public class CoroutineStarter { }
