@@ -71,7 +71,6 @@ public class AmmoUpgradePopUp : NUIPopup
 		ammoTypeLabel.text = colorizedText;
 		ammoTipLabel.text =  Singleton<HdLocalizationManager>.Instance.Localize("loc_ammo_upgrade");
 		var importantColorString = UIUtil.ToNGUIString(Main.Instance.Nui.colors.fontPositive);		
-		var whiteColorStr = UIUtil.ToNGUIString(Color.white);
 		var ColorizedValue = importantColorString + "+" + mUpgradeNode.powerAdd + "[-]";
 
 		upgradeValue.text = Singleton<HdLocalizationManager>.Instance.Localize("loc_adds") + " " + ColorizedValue + " " + Singleton<HdLocalizationManager>.Instance.Localize("loc_damage");
@@ -181,7 +180,6 @@ public class AmmoUpgradePopUp : NUIPopup
 		WeaponData weaponData = Main.Instance.Data.weapons[WeaponEntityId];
 		
 		var oldRangeType = weaponData.GetRange();
-		var oldRangeTypeString = oldRangeType.ToString();
 		
         // The weapon of the same range is removed before the upgraded model is added, so the
         // inventory keeps a single weapon per range; SaveImmediate then persists both changes

@@ -59,7 +59,6 @@ public class BankPopup : NUIPopup
         _freeGoldButton.onClick += OnFreeGoldButton;
         _watchVideoButton.onClick += OnAdColonyButtonClick;
         UIUtil.SetWidth(_back, UIUtil.ScreenWidth() - 20);
-        Vector4 clipRange = _dragPanel.GetComponent<UIPanel>().clipRange;
         _dragPanel.GetComponent<UIPanel>().clipRange = new Vector4(0, -30, UIUtil.GetWidth(_back), 680);
     }
 

@@ -17,7 +17,6 @@ public static class Cheat
 	public static void InvulnerablePlayer()
 	{
 		Util.Invert(ref Main.Instance.RobocopSettings.InvulnerablePlayer);
-		return;
 	}
 	
 	public static void DamagePlayer()
@@ -27,13 +26,12 @@ public static class Cheat
 			// Sets health to 100 rather than subtracting from it, whatever the method name
 			// suggests.
 			Scene.Player.health = 100f;
-		} // end if
-		return;
+		}
 	}
 	
 	public static void BreakLimb()
 	{
-		for (Int32 i = 0; i < Scene.Enemies.Count; i++)
+		for (int i = 0; i < Scene.Enemies.Count; i++)
 		{
 			Character character = Scene.Enemies[i];
 			if (character != null)
@@ -42,10 +40,9 @@ public static class Cheat
 				if (gameObject != null)
 				{
 					character.DropLimb(gameObject, new Vector3(0f, 1f, 0f), 1f);
-				} // end if
-			} // end if
-		} // end for
-		return;
+				}
+			}
+		}
 	}
 	
 	public static void KillEnemies()
@@ -58,14 +55,12 @@ public static class Cheat
 			// is chosen at random from values 0 to 3.
 			character.OnDamage(new HitInfo(1000000f, (DamageInfo.Type)UnityEngine.Random.Range(0, 4), WeaponData.AmmoType.Jacketed, Scene.Player, Util.Range(20f, 800f) * Util.RandomInCircle(), 0f, 0f, 100f, 1f, character.Center(), null, 80f, 10f, Scene.Player == null ? null : Scene.Player.inventory.weapon));
 		}
-		return;
 	}
 	
 	public static void KillPlayer()
 	{
 		// Scene.Enemies[0] is credited as the attacker, so this throws when no enemy is alive.
 		Scene.Player.OnDamage(new HitInfo(1000000f, (DamageInfo.Type)UnityEngine.Random.Range(0, 4), WeaponData.AmmoType.Jacketed, Scene.Enemies[0], Util.Range(20f, 800f) * Util.RandomInCircle(), 0f, 0f, 100f, 1f, Scene.Player.Center(), null, 80f, 10f, Scene.Player == null ? null : Scene.Player.inventory.weapon));
-		return;
 	}
 	
 	public static void KillSquad()
@@ -79,36 +74,31 @@ public static class Cheat
 				character.OnDamage(new HitInfo(1000000f, (DamageInfo.Type)UnityEngine.Random.Range(0, 4), WeaponData.AmmoType.Jacketed, Scene.Enemies[0], Util.Range(20f, 800f) * Util.RandomInCircle(), 0f, 0f, 100f, 1f, Scene.Player.Center(), null, 80f, 10f, Scene.Player == null ? null : Scene.Player.inventory.weapon));
 			}
 		}
-		return;
 	}
 	
 	public static void LaunchWave()
 	{
-		for (Int32 i = 0; i < 3; i++)
+		for (int i = 0; i < 3; i++)
 		{
 			// Hostage-flagged enemies are excluded so a wave contains only combatants; all three
 			// spawns share the "/CheatsWave" parent object.
-			Scene.Hive.Spawn(Main.Instance.Data.enemies.Values.Where<EnemyData>((EnemyData e) => !e.HasMod("hostage")).Select<EnemyData, String>((EnemyData e) => e.id).RandomFrom<String>(), Util.FindOrCreate("/CheatsWave"), null, null);
+			Scene.Hive.Spawn(Main.Instance.Data.enemies.Values.Where(e => !e.HasMod("hostage")).Select(e => e.id).RandomFrom(), Util.FindOrCreate("/CheatsWave"), null, null);
 		}
-		return;
 	}
 	
 	public static void SpawnEnemy()
 	{
 		CheatsPopup.Open().OpenEnemies(0);
-		return;
 	}
 	
 	public static void LoadLevel()
 	{
 		CheatsPopup.Open().OpenMissions(0);
-		return;
 	}
 	
 	public static void Resupply()
 	{
 		ResupplyAmmo.ResupplyAll(Scene.Player.inventory, 1f);
-		return;
 	}
 	
 	public static void CompleteMission()
@@ -119,26 +109,22 @@ public static class Cheat
 			Main.Instance.Nui.hud.isChangeCoverRightButtonVisible = true;
 			Main.Instance.Nui.hud.hudTouch.isLeftZoneEnabled = true;
 			Main.Instance.Nui.hud.hudTouch.isRightZoneEnabled = true;
-			Main.Instance.Nui.hud.ShowCenterTip(String.Empty);
+			Main.Instance.Nui.hud.ShowCenterTip(string.Empty);
 		}
-		return;
 	}
 	
 	public static void FailMission()
 	{
-		return;
 	}
 	
 	public static void CompleteTask()
 	{
-		return;
 	}
 	
 	public static void ToggleOverheat()
 	{
 		isOverheatDisabled = !isOverheatDisabled;
 		ApplyOverheatCheat();
-		return;
 	}
 	
 	public static void ApplyOverheatCheat()
@@ -164,21 +150,19 @@ public static class Cheat
 	
 	public static void ShowLog()
 	{
-		return;
 	}
 	
 	public static void UnlockStory()
 	{
 		// The query is materialized with ToList before completing missions, so completion cannot
 		// alter the sequence while it is being read.
-		Main.Instance.Data.missions.Values.Where<MissionData>((MissionData m) => m.IsStory()).Except(Main.Instance.PlayerInfo.missions.CompletedOf("Story")).ToList().ForEach(delegate (MissionData id)
+		Main.Instance.Data.missions.Values.Where(m => m.IsStory()).Except(Main.Instance.PlayerInfo.missions.CompletedOf("Story")).ToList().ForEach(delegate (MissionData mission)
 		{
-			id.Complete();
+			mission.Complete();
 		});
 		// Sets the count to 25 directly instead of adding the number unlocked, so this counter
 		// does not track how many missions were completed.
 		Main.Instance.PlayerInfo.statistics.globalStatistics.missionsCompletedByClass["Story"] = 25;
-		return;
 	}
 	
 	public static void UnlockStorySingle()
@@ -197,8 +181,7 @@ public static class Cheat
 			{
 				globalStatistics.missionsCompletedByClass.Add("Story", 1);
 			}
-		} // end if
-		return;
+		}
 	}
 	
 	public static void UnlockEventSingle()
@@ -210,8 +193,7 @@ public static class Cheat
 		{
 			missionData.Complete();
 			Main.Instance.PlayerInfo.statistics.globalStatistics.missionsCompleted++;
-		} // end if
-		return;
+		}
 	}
 	
 	public static void GetAndUpgradeAllWeaponsAndCostumes()
@@ -222,16 +204,16 @@ public static class Cheat
 			if (commonShopItem != null && (commonShopItem is WeaponShopItem || commonShopItem is CostumeShopItem) && commonShopItem.CanBeBought())
 			{
 				// The tree ids are read before Give in case granting the item changes them.
-				String text = commonShopItem.GetUpgradeTreeId();
-				String text2 = commonShopItem.GetUpgradeTreeEntity();
+				string treeId = commonShopItem.GetUpgradeTreeId();
+				string treeEntity = commonShopItem.GetUpgradeTreeEntity();
 				commonShopItem.Give(true, 0);
 				if (commonShopItem.CanBeUpgraded())
 				{
-					foreach (UpgradeTreeData.NodeData nodeData in Main.Instance.Data.upgradeTrees[text].GetAllNodes())
+					foreach (UpgradeTreeData.NodeData nodeData in Main.Instance.Data.upgradeTrees[treeId].GetAllNodes())
 					{
-						if (!nodeData.IsCompleted(text2))
+						if (!nodeData.IsCompleted(treeEntity))
 						{
-							nodeData.CompleteUpgrade(text2, true);
+							nodeData.CompleteUpgrade(treeEntity, true);
 							// completePlayed is set so the upgrade-complete presentation is
 							// treated as already shown.
 							Main.Instance.PlayerInfo.upgrades.GetUpgrade(commonShopItem.id, nodeData).completePlayed = true;
@@ -240,7 +222,6 @@ public static class Cheat
 				}
 			}
 		}
-		return;
 	}
 	
 	public static void UpgradeSuitMax()
@@ -250,18 +231,15 @@ public static class Cheat
 			nodeData.CompleteUpgrade("player", true);
 			Main.Instance.PlayerInfo.upgrades.GetUpgrade("player", nodeData).completePlayed = true;
 		}
-		return;
 	}
 	
-	public static void SwitchToNextWeapon(Boolean forward)
+	public static void SwitchToNextWeapon(bool forward)
 	{
 		Scene.Player.SwitchToNextWeaponInInventory(forward);
-		return;
 	}
 	
 	public static void ToggleGodMode()
 	{
 		Scene.Player.godMode = !Scene.Player.godMode;
-		return;
 	}
 }

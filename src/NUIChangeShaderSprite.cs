@@ -12,7 +12,7 @@ using UnityEngine;
         public NUIChangeShaderSprite Init(UISpriteCustom sprite, Material material, bool useCache)
         {
             // useCache chooses between the shared counted copy and using the given material as is.
-            return Init(sprite, !useCache ? material : GetOrCreateMaterial(material, sprite.mainTexture));;
+            return Init(sprite, !useCache ? material : GetOrCreateMaterial(material, sprite.mainTexture));
         }
 
         public NUIChangeShaderSprite Init(UISpriteCustom sprite, Material material_)

@@ -28,24 +28,20 @@ using System.Collections.Generic;
 
             if (glowSprites.Length > 0)
             {
-                int i = 0;
                 foreach (UISprite spr in glowSprites)
                 {
                     _alphaValuesForGlowSprites.Add(spr.color.a);
                     // Glow sprites start hidden; their authored alpha is the level reached when
                     // pressed.
                     spr.color = spr.color.SetA(0f);
-                    i++;
                 }
             }
 
             if (dimSprites.Length > 0)
             {
-                int i = 0;
                 foreach (UISprite spr in dimSprites)
                 {
                     _alphaValuesForDimSprites.Add (spr.color.a);
-                    i++;
                 }
             }
         }

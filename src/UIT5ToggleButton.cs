@@ -29,23 +29,19 @@ using System.Collections.Generic;
 
             if (glowSprites.Length > 0)
             {
-                int i = 0;
                 foreach (UISprite spr in glowSprites)
                 {
                     _alphaValuesForGlowSprites.Add(spr.color.a);
                     // Glow sprites start hidden until EnableGlow turns them on.
                     spr.color = spr.color.SetA(0f);
-                    i++;
                 }
             }
 
             if (dimSprites.Length > 0)
             {
-                int i = 0;
                 foreach (UISprite spr in dimSprites)
                 {
                     _alphaValuesForDimSprites.Add (spr.color.a);
-                    i++;
                 }
             }
         }
