@@ -29,16 +29,14 @@ public class BlastWavePostEffectSettings : PostEffectSettings
     {
         lerpTime = Mathf.Clamp01 (lerpTime);
         
-        BlastWavePostEffectSettings targetSettings = (BlastWavePostEffectSettings)this;
-        
         BlastWavePostEffectSettings src = (BlastWavePostEffectSettings)fromSettings;
         BlastWavePostEffectSettings dst = (BlastWavePostEffectSettings)toSettings;
         
         // Stays enabled for as long as either end of the blend is enabled.
-        targetSettings.enabled = src.enabled || dst.enabled;        
+        enabled = src.enabled || dst.enabled;        
         // The scale takes the larger value instead of being interpolated, so the texture is not
         // reallocated on every step of a blend.
-        targetSettings.RenderTextureScale = Mathf.Max (src.RenderTextureScale, dst.RenderTextureScale);
-        targetSettings.DisplacementFactor = Mathf.Lerp(src.DisplacementFactor, dst.DisplacementFactor, lerpTime);
+        RenderTextureScale = Mathf.Max (src.RenderTextureScale, dst.RenderTextureScale);
+        DisplacementFactor = Mathf.Lerp(src.DisplacementFactor, dst.DisplacementFactor, lerpTime);
     }
 }

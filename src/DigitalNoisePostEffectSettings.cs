@@ -42,21 +42,19 @@ public class DigitalNoisePostEffectSettings : PostEffectSettings
     {
         lerpTime = Mathf.Clamp01 (lerpTime);
         
-        DigitalNoisePostEffectSettings targetSettings = (DigitalNoisePostEffectSettings)this;
-        
         DigitalNoisePostEffectSettings src = (DigitalNoisePostEffectSettings)fromSettings;
         DigitalNoisePostEffectSettings dst = (DigitalNoisePostEffectSettings)toSettings;
         
-        targetSettings.enabled = src.enabled || dst.enabled;
+        enabled = src.enabled || dst.enabled;
 
 		// Textures cannot be interpolated, so they come from the source settings for the whole
 		// blend.
-		targetSettings.mask = src.mask;
-		targetSettings.random = src.random;
-		targetSettings.noise = src.noise;
+		mask = src.mask;
+		random = src.random;
+		noise = src.noise;
 		
 		// Only the UV projections vary smoothly across the blend.
-		targetSettings.randomUVProjection = Vector4.Lerp (src.randomUVProjection, dst.randomUVProjection, lerpTime);
-		targetSettings.noiseUVProjection = Vector4.Lerp (src.noiseUVProjection, dst.noiseUVProjection, lerpTime);
+		randomUVProjection = Vector4.Lerp (src.randomUVProjection, dst.randomUVProjection, lerpTime);
+		noiseUVProjection = Vector4.Lerp (src.noiseUVProjection, dst.noiseUVProjection, lerpTime);
     }
 }

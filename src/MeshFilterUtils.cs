@@ -75,7 +75,7 @@ public class MeshFilterUtils
                 output.Add(texture as Texture2D);
             }
         }
-        Rect[] rects = atlas.PackTextures(output.ToArray(), 1, 1024);
+        atlas.PackTextures(output.ToArray(), 1, 1024);
         return atlas;
     }
 
@@ -159,9 +159,7 @@ public class MeshFilterUtils
         List<Vector2> combinedUV = new List<Vector2>(uvCount);
         List<Vector2> combinedUV1 = new List<Vector2>(uv1Count);
         List<Vector2> combinedUV2 = new List<Vector2>(uv2Count);
-        List<Vector4> combinedColors = new List<Vector4>();
         int indexOffset=0;
-        int triangleOffset = 0;
         // Only the last mesh's submesh 0 topology is kept, so all inputs must share one topology.
         MeshTopology topology = MeshTopology.Points;
         for (int i = 0; i < objectList.Count; i++)
@@ -239,11 +237,11 @@ public class MeshFilterUtils
                 // The lightmap tiling is applied per object so the merged mesh can use an identity
                 // tiling offset later.
                 Vector4 tilingOffset = filterObject.gameObject.renderer.lightmapTilingOffset;
-                Vector2 o = new Vector2(tilingOffset.x, tilingOffset.y);
-                Vector2 scale = new Vector2(tilingOffset.z, tilingOffset.w);
+                Vector2 scale = new Vector2(tilingOffset.x, tilingOffset.y);
+                Vector2 offset = new Vector2(tilingOffset.z, tilingOffset.w);
                 for (int j = 0; j < uvs2.Length; j++)
                 {
-                    Vector2 temp = scale + new Vector2(o.x * uvs2[j].x, o.y * uvs2[j].y);
+                    Vector2 temp = offset + new Vector2(scale.x * uvs2[j].x, scale.y * uvs2[j].y);
                     combinedUV2.Add( temp);
                 }
             }

@@ -44,15 +44,13 @@ public class MotionBlurPostEffectSettings : PostEffectSettings
     {
         base.Blend(fromSettings, toSettings, lerpTime);
 
-        MotionBlurPostEffectSettings self = this;
-
         MotionBlurPostEffectSettings from = (MotionBlurPostEffectSettings)fromSettings;
         MotionBlurPostEffectSettings to = (MotionBlurPostEffectSettings)toSettings;
 
-        self.blurScale = Mathf.Lerp(from.blurScale, to.blurScale, lerpTime);
+        blurScale = Mathf.Lerp(from.blurScale, to.blurScale, lerpTime);
         // Booleans and layer masks cannot be interpolated, so the blend keeps the union of both
         // sides for its whole duration.
-        self.stretchBlurredGeometry = from.stretchBlurredGeometry || to.stretchBlurredGeometry;
-        self.cullingMask = (LayerMask)((int)from.cullingMask | (int)to.cullingMask);
+        stretchBlurredGeometry = from.stretchBlurredGeometry || to.stretchBlurredGeometry;
+        cullingMask = (LayerMask)((int)from.cullingMask | (int)to.cullingMask);
     }
 }

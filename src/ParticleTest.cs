@@ -3,10 +3,10 @@ using UnityEngine;
 public class ParticleTest : MonoBehaviour {
 
     public GameObject shit;
-    private GameObject bigShit;
+    private GameObject instance;
     void Start()
     {
-		bigShit = Instantiate(shit) as GameObject;
+		instance = Instantiate(shit) as GameObject;
 	}
 	
 	// Update is called once per frame
@@ -14,8 +14,8 @@ public class ParticleTest : MonoBehaviour {
     {
         // Particle systems are fetched again every frame, so children added after Start are
         // included.
-        ParticleSystem[] shitSystems = bigShit.GetComponentsInChildren<ParticleSystem>();
-        foreach(ParticleSystem p in shitSystems)
+        ParticleSystem[] systems = instance.GetComponentsInChildren<ParticleSystem>();
+        foreach(ParticleSystem p in systems)
         {
             if (p.IsAlive())
             {

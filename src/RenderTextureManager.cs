@@ -73,7 +73,7 @@ public class RenderTextureManager {
 		// Passes alternate between two slot pools, index 0 for even passes and index 1 for odd
 		// ones, so a texture written in one pass is never handed out again in the very next pass,
 		// which may still read it.
-		PassTextureUsageListStruct oddStruct = renderTextureUsage[0];
+		PassTextureUsageListStruct passPool = renderTextureUsage[0];
 		
 		for (int passIdx = 0; passIdx <= _maxPassIndex; ++passIdx)
 		{
@@ -82,15 +82,15 @@ public class RenderTextureManager {
 					TexDemandStruct newTex;
 					// A new slot is made only when no non-final slot is free; final slots are
 					// never reused, so each final demand keeps a texture of its own.
-					if (oddStruct.Free.Count == 0 || !oddStruct.Free.Exists(FalseFinder)) {
+					if (passPool.Free.Count == 0 || !passPool.Free.Exists(FalseFinder)) {
 						// create new tex req
 						newTex = new TexDemandStruct {
-							id = oddStruct.Free.Count + oddStruct.Occupied.Count
+							id = passPool.Free.Count + passPool.Occupied.Count
 						};
 					} else {
 						// Find one from the free list.
-						newTex = oddStruct.Free[oddStruct.Free.FindIndex(FalseFinder)];
-						oddStruct.Free.RemoveAt(oddStruct.Free.FindIndex(FalseFinder));
+						newTex = passPool.Free[passPool.Free.FindIndex(FalseFinder)];
+						passPool.Free.RemoveAt(passPool.Free.FindIndex(FalseFinder));
 					}
 	
 					newTex.final = rendStruct.Req.IsFinal;
@@ -99,15 +99,15 @@ public class RenderTextureManager {
 					// the shared texture later.
 					newTex.wrappers.Add(rendStruct.Wrapper);
 										
-					oddStruct.Occupied.Add(newTex);
+					passPool.Occupied.Add(newTex);
 				}
 			}
 			
 			// Switch to the pool for the next pass, and recycle its non-final slots, last occupied
 			// two passes ago, into its free list.
-			oddStruct = renderTextureUsage[(passIdx + 1) % 2];
-			oddStruct.Free.AddRange(oddStruct.Occupied.FindAll(NonFinal));
-			oddStruct.Occupied.RemoveAll(NonFinal);
+			passPool = renderTextureUsage[(passIdx + 1) % 2];
+			passPool.Free.AddRange(passPool.Occupied.FindAll(NonFinal));
+			passPool.Occupied.RemoveAll(NonFinal);
 		}
 		
 		return renderTextureUsage;
@@ -152,7 +152,6 @@ public class RenderTextureManager {
 				UberRenderTexture uberTex = new UberRenderTexture(width, height, rectArray);
 				_uberTextures.Add(uberTex);
 
-				i = 0;
 				// assign the cell to the corresponding request wrapper
 				foreach (TexDemandStruct rendStruct in globalTexDemand) {
 					foreach (RenderTextureWrapper wrapper in rendStruct.wrappers) {
@@ -161,7 +160,6 @@ public class RenderTextureManager {
 						IRenderTextureImpl uberCell = uberTex.GetUberCell(rendStruct.uberCellIndex);
 						wrapper.Init(ref uberCell);
 					}
-					i++;
 				}
 			}
 		}

@@ -219,7 +219,7 @@ public class StaticVolumetricGlow : MonoBehaviour
         g_N.Add( new Vector3() );
         g_T.Add( new Vector4() );
         g_UV1.Add( new Vector2() );
-        g_UV2.Add( new Vector3() );
+        g_UV2.Add( new Vector2() );
         g_C.Add( new Color() );
       }
     }
